@@ -1,0 +1,44 @@
+using System.Security.Permissions;
+namespace CommonControls.SpecialFolders
+{
+    /// <summary>
+    /// Special enumaration value for common folders.  
+    /// Some enum value may not apply depending on the environement (clients machine)
+    /// </summary>
+    public enum SpecialFolderEx
+    {
+        /// <summary>
+        /// Values match the Windows CSIDL codes used by System.Environment.SpecialFolder, so a cast
+        /// between the two enums keeps the same folder.
+        /// </summary>
+        ApplicationData = 26,
+        CommonApplicationData = 35,
+        CommonDocuments = 46,
+        CommonProgramFiles = 43,
+        Cookies = 33,
+        Desktop = 0,
+        DesktopDirectory = 16,
+        Favorites = 6,
+        History = 34,
+        InternetCache = 32,
+        LocalApplicationData = 28,
+        MyComputer = 17,
+        /// <summary>
+        /// MyDocuments and Personal share the value 5, so converting 5 back to a name may yield
+        /// either member.
+        /// </summary>
+        MyDocuments = 5,
+        MyMusic = 13,
+        MyPictures = 39,
+        Personal = 5,
+        ProgramFiles = 38,
+        Programs = 2,
+        Recent = 8,
+        SendTo = 9,
+        StartMenu = 11,
+        Startup = 7,
+        System = 37,
+        Templates = 21,
+        Windows = 36
+    }
+}
