@@ -11,7 +11,6 @@ namespace CommonControls.Configuration {
   using System.Windows.Data;
   using System.Windows.Controls;
   using System.Linq.Expressions;
-  using global::Autodesk.CommonClass.Appearance;
   using MessageBox = System.Windows.Forms.MessageBox;
   using Binding = System.Windows.Data.Binding;
   using ComboBox = System.Windows.Controls.ComboBox;

@@ -557,7 +557,7 @@ namespace CommonControls.ControlsCache
         [Serializable]
         public class ComboPersistance<T>
         {
-            private List<T> cmbitems;
+            private List<T> cmbitems = new List<T>();
             private int selectedElement;
 
             /// <summary>
