@@ -1,4 +1,4 @@
-// Stand-in for the REX framework's progress window interface (Autodesk.REX.Common.IREXProgress).
+// Stand-in for the extension framework's progress window interface (Autodesk.REX.Common.IREXProgress).
 using System.Windows.Forms;
 
 namespace Autodesk.REX.Common
@@ -11,6 +11,7 @@ namespace Autodesk.REX.Common
         int Steps { get; set; }
         void Show(IWin32Window parent);
         void Show(IWin32Window parent, int steps);
+        void Step();
         void Step(string header, string text);
         void Hide();
     }

@@ -23,6 +23,7 @@ namespace CommonControls.Tests
             public int Steps { get; set; }
             public void Show(IWin32Window parent) { }
             public void Show(IWin32Window parent, int steps) { }
+            public void Step() { }
             public void Step(string header, string text) { }
             public void Hide() { Hidden = true; }
         }

@@ -280,7 +280,7 @@ namespace REX.Common
 					this.ThisContext.Control.ControlMode = SettingsContext.ControlMode;
 
 				if (this.ThisExtension.ExtensionContext.Control.LanguagesSupport == true)
-					if (((AResourcesControl.Manager)AResourcesControlCultureManager.Get()).Loaded() == false)
+					if (((Autodesk.Common.AResourcesControl.Manager)AResourcesControlCultureManager.Get()).Loaded() == false)
 						if (Engine_API_Compatible)
 							this.NewEngineSequence("ResourcesStatus");
 
@@ -722,6 +722,7 @@ namespace REX.Common
 		public REXExtension ThisExtension
 		{
 			get { return this.GetExtension(); }
+			set { }
 		}
 
 		public REXApplication ThisApplication

@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Diagnostics;
 using Autodesk.Common;
-using Autodesk.REX.License;
-using Autodesk.REX.Engine;
 using System.Resources;
 using System.Threading;
 using Autodesk.REX.Common;

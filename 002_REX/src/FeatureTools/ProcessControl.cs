@@ -1853,7 +1853,7 @@ namespace FeatureTools
                     {
                         if (RetObj.ReturnCode > 19)
                         {
-                            returnObj.LogEntryType = (FT_LogEntry)RetObj.FOrData;
+                            returnObj.LogEntryType = (FT_LogEntry)Enum.Parse(typeof(FT_LogEntry), RetObj.FOrData);
                             return returnObj;
                         }
                     }

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Windows.Forms;
 using XFormation;
 using CommunicationComponents.Configuration;
+using CommonLicenseSettings = CommunicationComponents.Configuration.CommonLicenseSettings;
 using REX.Common;
 using REX.WoodenConstruction.Configuration;
 using REX.WoodenConstruction.DataHelper;
@@ -14,6 +15,7 @@ using CommonControls.Communication;
 using CommunicationComponents;
 using FeatureTools;
 using PLogTools;
+using LMX_FEATURE_INFO = XFormation.LMX_FEATURE_INFO;
 
 namespace REX.WoodenConstruction
 {

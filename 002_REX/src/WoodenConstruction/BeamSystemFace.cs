@@ -6,7 +6,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB.Structure;
-using REX.WoodenConstruction.Utils;
 using REX.WoodenConstruction.Enums;
 using REX.WoodenConstruction.Main;
 using REX.WoodenConstruction.Main.ConcreteElements;
@@ -186,7 +185,7 @@ namespace REX.WoodenConstruction
         /// Unlike the MainEdgeLoop constructor, this one does not call InitProperties. After it
         /// runs, the directions, the limits and Rafters are still unset.
         /// </summary>
-        public BeamSystemFace(PlanarFace face,Application app,int id) : base(id) 
+        public BeamSystemFace(PlanarFace face,Autodesk.Revit.ApplicationServices.Application app,int id) : base(id) 
         {
             this.Normal = face.Normal;
             this.mainEdgeLoop =new MainEdgeLoop(app,face);
@@ -1299,7 +1298,7 @@ namespace REX.WoodenConstruction
         /// are no intervals. Existing instances are reused through SetFamilyInstance. New beams are
         /// placed on Levels[0].
         /// </summary>
-        internal CreationState Create(Extension ext, Application app, RafterPosition position)
+        internal CreationState Create(Extension ext, Autodesk.Revit.ApplicationServices.Application app, RafterPosition position)
         {
             Document doc = new UIApplication(app).ActiveUIDocument.Document;
             CreationState state = new();
@@ -1355,7 +1354,7 @@ namespace REX.WoodenConstruction
         /// Stops at the first opening that fails and returns false. Openings created before it stay
         /// in the model.
         /// </summary>
-        internal bool Create(Extension ext, Application app)
+        internal bool Create(Extension ext, Autodesk.Revit.ApplicationServices.Application app)
         {
             bool success = true;
             try

@@ -12,14 +12,14 @@ namespace REX.WoodenConstruction
   {
     #region Fields
     private List<FamilyInstance> _families = new List<FamilyInstance>();
-    private Application _app;
+    private Autodesk.Revit.ApplicationServices.Application _app;
     private Extension _ext;
     private BeamSystemFace systemContext;
     private ElementTracker _tracer;
 
     #endregion
 
-    internal ConstructingVisitor(Application app, Extension ext, List<Main.Abstract.Element> elementList) : base(elementList) 
+    internal ConstructingVisitor(Autodesk.Revit.ApplicationServices.Application app, Extension ext, List<Main.Abstract.Element> elementList) : base(elementList) 
     {
       _app = app;
       _ext = ext;

@@ -15,7 +15,7 @@ namespace REX.WoodenConstruction
   class Data : REX.Common.REXData
   {
     private RoofGeometryWrapper _roofGeometry;
-    private Application App;
+    private Autodesk.Revit.ApplicationServices.Application App;
     private BinaryFormatter binaryFormatter = new BinaryFormatter();
     private List<Family> families;
     public Data(REX.Common.REXExtension Ext) : base(Ext)

@@ -19,14 +19,12 @@ namespace REX.WoodenConstruction
     using REX.WoodenConstruction.Main.Revit;
     using REX.WoodenConstruction.Resources.Dialogs;
     using ResourcesCore;
-    using ResourcesCore.Common.Adapter;
-    using REX.WoodenConstruction.Document.WPF;
     using REX.WoodenConstruction.Resources.Dialogs.Viewers;
     using REX.WoodenConstruction.Resources.Other;
     using REX.WoodenConstruction.Resources.Strings;
     using REX.WoodenConstruction.Enums;
     using REX.WoodenConstruction.Resources.Persisters;
-    using Application = Autodesk.Revit.ApplicationServices.Application;
+    using ElementViewer = REX.WoodenConstruction.Resources.Dialogs.Viewers.ElementViewer;
 
 
     /// <summary>
@@ -125,7 +123,7 @@ namespace REX.WoodenConstruction
         /// <returns></returns>
         private bool ParseSelectionBeam()
         {
-            using (Application app = Revit.CommandData().Application.Application)
+            using (Autodesk.Revit.ApplicationServices.Application app = Revit.CommandData().Application.Application)
             {
                 using (Autodesk.Revit.UI.UIDocument uiDoc = Revit.CommandData().Application.ActiveUIDocument)
                 {
@@ -188,6 +186,7 @@ namespace REX.WoodenConstruction
                             catch (Exception)
                             {
                                 MessageBox.Show(GetWindowForParent(), CommonStrings.UnsupportedRoof, CommonStrings.UnsuportedRoofCaption, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                                result = false;
                                 return result;
                             }
                         }
@@ -266,7 +265,7 @@ namespace REX.WoodenConstruction
         /// </summary>
         /// <param name="app"></param>
         /// <param name="doc"></param>
-        private void CreateFamilyInstance(Application app, Autodesk.Revit.DB.Document doc)
+        private void CreateFamilyInstance(Autodesk.Revit.ApplicationServices.Application app, Autodesk.Revit.DB.Document doc)
         {
 
         }
@@ -276,7 +275,7 @@ namespace REX.WoodenConstruction
         /// </summary>
         /// <param name="app"></param>
         /// <param name="doc"></param>
-        private void CutDownBeam(Application app, Autodesk.Revit.DB.Document doc)
+        private void CutDownBeam(Autodesk.Revit.ApplicationServices.Application app, Autodesk.Revit.DB.Document doc)
         {
             try
             {
@@ -332,7 +331,7 @@ namespace REX.WoodenConstruction
         /// </summary>
         /// <param name="app"></param>
         /// <param name="roof"></param>
-        private void ExtractRoofGeometry(Application app, RoofBase roof)
+        private void ExtractRoofGeometry(Autodesk.Revit.ApplicationServices.Application app, RoofBase roof)
         {
             Options opt = app.Create.NewGeometryOptions();
             // References are computed so the extracted faces carry references to the roof
@@ -402,7 +401,7 @@ namespace REX.WoodenConstruction
         /// <param name="app"></param>
         /// <param name="geomElem"></param>
         /// <returns></returns>
-        private List<BeamSystemFace> ExtractRoofFaces(Application app, GeometryElement geomElem)
+        private List<BeamSystemFace> ExtractRoofFaces(Autodesk.Revit.ApplicationServices.Application app, GeometryElement geomElem)
         {
             List<BeamSystemFace> retList = new List<BeamSystemFace>();
             if (geomElem != null)
@@ -506,7 +505,7 @@ namespace REX.WoodenConstruction
         /// <param name="app"></param>
         /// <param name="geomElem"></param>
         /// <returns></returns>
-        private List<BeamSystemFace> NewExtractFaces(Application app, GeometryElement geomElem)
+        private List<BeamSystemFace> NewExtractFaces(Autodesk.Revit.ApplicationServices.Application app, GeometryElement geomElem)
         {
             List<BeamSystemFace> retList = new List<BeamSystemFace>();
             if (geomElem != null)
@@ -752,7 +751,7 @@ namespace REX.WoodenConstruction
 
         private void SetRoofOffsets()
         {
-            (ElementViewer.Viewer).XOffset = double.MaxValue;
+            ElementViewer.Viewer.XOffset = double.MaxValue;
             // The offsets are the smallest X and smallest Y over all edge ends of all surfaces.
             // For edges spanning X from 3 to 10 and from -2 to 5, XOffset becomes -2. With no
             // surfaces, both stay at double.MaxValue.
@@ -760,13 +759,13 @@ namespace REX.WoodenConstruction
             for (int i = 0; i < this.Data.RoofGeometry.RoofSurfaces.Count; i++)
             {
                 temp = this.Data.RoofGeometry.RoofSurfaces[i].Min(edge => Math.Min(edge.End.X, edge.Start.X));
-                (ElementViewer.Viewer).XOffset = Math.Min((ElementViewer.Viewer).XOffset, temp);
+                ElementViewer.Viewer.XOffset = Math.Min(ElementViewer.Viewer.XOffset, temp);
             }
-            (ElementViewer.Viewer).YOffset = double.MaxValue;
+            ElementViewer.Viewer.YOffset = double.MaxValue;
             for (int i = 0; i < this.Data.RoofGeometry.RoofSurfaces.Count; i++)
             {
                 temp = this.Data.RoofGeometry.RoofSurfaces[i].Min(edge => Math.Min(edge.End.Y, edge.Start.Y));
-                (ElementViewer.Viewer).YOffset = Math.Min((ElementViewer.Viewer).YOffset, temp);
+                ElementViewer.Viewer.YOffset = Math.Min(ElementViewer.Viewer.YOffset, temp);
             }
         }
 
@@ -1012,7 +1011,7 @@ namespace REX.WoodenConstruction
             base.OnRun();
             UI.GetForm().Hide();
 
-            using (Application app = Revit.Application())
+            using (Autodesk.Revit.ApplicationServices.Application app = Revit.Application())
             {
                 var progress = this.System.SystemBase.Tools.Progress;
                 progress.Header = "Progress";
@@ -1060,7 +1059,7 @@ namespace REX.WoodenConstruction
             base.OnShowResults();
             if (this.ThisApplication.Context2.Product.Type == REXInterfaceType.Revit && SelectedRoof != null)
             {
-                Application app = Revit.Application();
+                Autodesk.Revit.ApplicationServices.Application app = Revit.Application();
                 // Settings are written to the roof before the post-construction visitor runs.
                 this.rexParameters.SaveToHost(this.SelectedRoof, REXSystem.DataOperationType.Data);
                 var v = this.Data.RoofGeometry.CreateVisitror(app, this, typeof(PostConstructingVisitor));
@@ -1106,6 +1105,8 @@ namespace REX.WoodenConstruction
         public override void OnClose()
         {
             base.OnClose();
+            // The defaults the tabs collected are kept for the next session; OnCreate loads them.
+            DefaultValuesManager.PersistData();
             if (this.ThisApplication.Context2.Product.Type == REXInterfaceType.Revit)
             {
                 // rafterView stands for all five tab views, which are created together in

@@ -12,7 +12,6 @@ namespace REX.WoodenConstruction {
     using REX.WoodenConstruction.Main.ExtensionImplementation.Interfaces;
     using REX.WoodenConstruction.Resources.Persisters;
 
-    using Enums = REX.WoodenConstruction.Enums;
     
     /// <summary>
     /// The outline loop of a planar roof face. Its items are the outline's edges, and the remaining
@@ -34,7 +33,7 @@ namespace REX.WoodenConstruction {
         private List<List<EdgePosition>> allEdgeLoops = new List<List<EdgePosition>>();
         private List<XYZHelper> points = new List<XYZHelper>();
 
-        public MainEdgeLoop(Application app, PlanarFace face) {
+        public MainEdgeLoop(Autodesk.Revit.ApplicationServices.Application app, PlanarFace face) {
             Normal = face.Normal;
             Openings = new List<RoofOpening>();
             Initialize(app, face);
@@ -127,7 +126,7 @@ namespace REX.WoodenConstruction {
             if (counter % 2 == 0) return false;
             return true;
         }
-        void Initialize(Application app, PlanarFace face) {
+        void Initialize(Autodesk.Revit.ApplicationServices.Application app, PlanarFace face) {
             RoofOpening maxPerimeterLoop = null;
             double maxPerimeter = 0;
 
@@ -607,7 +606,7 @@ namespace REX.WoodenConstruction {
                 return false;
             }
             
-            internal int Create(Extension ext, Application app) {
+            internal int Create(Extension ext, Autodesk.Revit.ApplicationServices.Application app) {
                 // Trimmer offsets are half the widths of the bounding rafters, so LeftRafter and
                 // RightRafter must be set whenever a trimmer exists. Side beams are offset by half
                 // the opening's own beam width.

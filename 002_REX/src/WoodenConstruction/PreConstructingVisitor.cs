@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using Autodesk.Revit.ApplicationServices;
 using REX.WoodenConstruction.Main.Abstract;
 using REX.WoodenConstruction.Main.ConcreteElements;
-using REX.WoodenConstruction.Main.ExternalMemberConnector;
-using REX.WoodenConstruction.Main.Interfaces;
 
 
 namespace REX.WoodenConstruction

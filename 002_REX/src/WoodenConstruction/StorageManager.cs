@@ -11,13 +11,13 @@ namespace REX.WoodenConstruction
   public class StorageManager
   {
 
-    private Application _app ;
+    private Autodesk.Revit.ApplicationServices.Application _app ;
     /// <summary>
     /// Resource name prefix; GetEmbeddedFile appends the family's description to it.
     /// </summary>
     private static string path = "REX.WoodenConstruction.Resources.Families.";
 
-    public StorageManager(Application app)
+    public StorageManager(Autodesk.Revit.ApplicationServices.Application app)
     {
       _app = app;
       if (_app == null)

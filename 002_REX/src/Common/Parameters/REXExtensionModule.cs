@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using REXSystem = Autodesk.REX.Framework.System;
-using REXExtensionData = Autodesk.REX.Framework.ExtensionData;
 
 namespace REX.Common.Parameters
 {

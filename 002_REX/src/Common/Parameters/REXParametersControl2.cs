@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using REXSystem = Autodesk.REX.Framework.System;
-using REXExtensionData = Autodesk.REX.Framework.ExtensionData;
 
 namespace REX.Common.Parameters
 {
@@ -197,7 +195,7 @@ namespace REX.Common.Parameters
             string Value = GetValue(Element, REXParameter.ParameterType.Extension);
             if (Value == this.ExtensionName) return base.SetHostId(HostElement, Element);
 
-            if (!ValidParameter(Element, REXParameter.ParameterType.Extensions)) return base.SetHostId(Element, HostElement);
+            if (!ValidParameter(Element, REXParameter.ParameterType.Extensions)) return base.SetHostId(HostElement, Element);
 
             List<REXExtensionModule> ex = GetExtensions(Element);
             REXExtensionModule ExtensionModule = null;

@@ -8,6 +8,7 @@ namespace REX.WoodenConstruction.Enums
         Propping,
         Rectangular,
         BuildIn,
-        Without
+        Without,
+        Disabled
     }
 }

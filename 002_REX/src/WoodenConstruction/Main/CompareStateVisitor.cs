@@ -10,7 +10,7 @@ namespace REX.WoodenConstruction.Main
   {
     private BeamSystemFace systemContext;
 
-    internal CompareStateVisitor(Application app, Extension ext, List<Element> elementList)
+    internal CompareStateVisitor(Autodesk.Revit.ApplicationServices.Application app, Extension ext, List<Element> elementList)
       : base(elementList)
     {
     }

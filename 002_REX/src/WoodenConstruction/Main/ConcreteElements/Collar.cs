@@ -6,7 +6,6 @@ namespace REX.WoodenConstruction.Main.ConcreteElements
 {
     using REX.WoodenConstruction.Main.Abstract;
     using REX.WoodenConstruction.Main.ExtensionImplementation.Concrete_elements;
-    using REX.WoodenConstruction.Main.Roofing.MathModels;
     using REX.WoodenConstruction.Enums;
     using REX.WoodenConstruction.Main;
     using Autodesk.Revit.ApplicationServices;
@@ -14,7 +13,6 @@ namespace REX.WoodenConstruction.Main.ConcreteElements
     using Autodesk.Revit.UI;
     using Autodesk.Revit.DB.Structure;
 
-    using REX.WoodenConstruction.Main.ExtensionImplementation.Initialize;
     using REX.WoodenConstruction.Serialization;
     using REX.WoodenConstruction.Main.ExtensionImplementation;
 

@@ -2,7 +2,6 @@ using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
-using REX.Common.REXUnits;
 using REX.WoodenConstruction.Enums;
 using REX.WoodenConstruction.Main.Abstract;
 using REX.WoodenConstruction.Main.ExtensionImplementation;
@@ -582,7 +581,7 @@ namespace REX.WoodenConstruction.Main.ConcreteElements
             return other == null ? -1 : Type.CompareTo(other.Type);
         }
 
-        internal CreationState Create(Extension ext, Application app)
+        internal CreationState Create(Extension ext, Autodesk.Revit.ApplicationServices.Application app)
         {
             CreationState state = new CreationState();
 
@@ -608,7 +607,7 @@ namespace REX.WoodenConstruction.Main.ConcreteElements
 
         }
 
-        internal virtual void SetParameters(Extension ext, Element element)
+        internal virtual void SetParameters(Extension ext, Autodesk.Revit.DB.Element element)
         {
             XYZ normal = Direction;
             XYZ projection = Direction.SetZ(0);
@@ -671,7 +670,7 @@ namespace REX.WoodenConstruction.Main.ConcreteElements
             return Start.IsSimilar(point) || End.IsSimilar(point);
         }
 
-        internal Line ToLine(Application app)
+        internal Line ToLine(Autodesk.Revit.ApplicationServices.Application app)
         {
             return app.Create.NewLine(Start, End, true);
         }

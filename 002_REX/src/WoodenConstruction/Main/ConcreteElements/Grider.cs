@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using REX.WoodenConstruction.DataParser.Calculations;
 using System.Runtime.Serialization;
 
 namespace REX.WoodenConstruction.Main.ConcreteElements

@@ -559,7 +559,7 @@ namespace REX.WoodenConstruction.Main.ConcreteElements
         {
         }
         #endregion
-        internal override void SetParameters(Extension ext, Element element)
+        internal override void SetParameters(Extension ext, Autodesk.Revit.DB.Element element)
         {
             XYZ xdir = Direction;
             XYZ zdir = Direction.SetZ(0d);

@@ -5,7 +5,6 @@ using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.Exceptions;
 using Autodesk.Revit.UI;
 using REX.WoodenConstruction.Main.Abstract;
-using REX.WoodenConstruction.Resources.Families;
 using System;
 using System.Runtime.Serialization;
 

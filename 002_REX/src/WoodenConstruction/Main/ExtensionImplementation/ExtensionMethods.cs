@@ -4,12 +4,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using Drawing2D;
 using REX.WoodenConstruction.Main.ConcreteElements;
 using REX.WoodenConstruction.Main.ExtensionImplementation.Events.EventArguments;
 using REX.WoodenConstruction.Resources.Dialogs.Viewers.ElementViewer;
-using REX.WoodenConstruction.Shell.Commands.MainViewerCommands;
-using REX.WoodenConstruction.Shell.MainWindow;
 
 namespace REX.WoodenConstruction.Main.ExtensionImplementation
 {

@@ -19,8 +19,6 @@ using RC = ResourcesCore;
 using REX.WoodenConstruction.Main.ExtensionImplementation.Events.EventArguments;
 using REX.WoodenConstruction.Main.ExtensionImplementation.Concrete_elements;
 using REX.WoodenConstruction.Enums;
-using REX.Common.Exceptions;
-using REX.WoodenConstruction.Main.GeometryOperations;
 
 namespace REX.WoodenConstruction.Resources.Dialogs
 {
@@ -48,7 +46,7 @@ namespace REX.WoodenConstruction.Resources.Dialogs
 
 				private string dimensionUnit;
 
-				Main.ExtensionImplementation.Extension underlyingExtension;
+				Extension underlyingExtension;
 				Viewers.ElementViewer.Viewer viewer;
 
 				public Viewers.ElementViewer.Viewer View
@@ -89,7 +87,7 @@ namespace REX.WoodenConstruction.Resources.Dialogs
 						InitializeEventHandlers();
 						InitializeCombos();
 
-						this.prec = ResourcesCore.ExtensionMethods.GetPrecision(ext);
+						this.prec = ext.GetPrecision();
 
 						cbNormalizedValue.ItemsSource = NominalSizeItem.GetItems(ext.IsLengthMetricUnits());
 						cbNormalizedValue.SelectionChanged += cbNormalizedValue_SelectionChanged;

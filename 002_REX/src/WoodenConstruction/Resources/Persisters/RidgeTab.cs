@@ -1,5 +1,4 @@
 using System;
-using REX.Common.Persistable.Persisters.TreeStructure;
 
 namespace REX.WoodenConstruction.Resources.Persisters
 {

@@ -1,10 +1,8 @@
 using System;
 using REX.WoodenConstruction.Main;
-using REX.WoodenConstruction.Main.ModelInfo;
 using System.Windows;
 using REX.WoodenConstruction.Main.Revit;
 using Autodesk.Revit.DB;
-using REX.WoodenConstruction.Resources.Dialogs.Exchanges;
 
 
 namespace REX.WoodenConstruction.Resources.Persisters

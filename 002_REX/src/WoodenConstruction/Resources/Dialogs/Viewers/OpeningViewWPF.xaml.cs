@@ -1,4 +1,4 @@
-using Autodesk.Common.Windows.UI.InteropTest;using MainEdgeLoop;using REX.WoodenConstruction.Main.ExtensionImplementation.Extensions;using System;using System.Collections.Generic;using System.Collections.ObjectModel;using System.Collections.Specialized;using System.Linq;using System.Windows;using System.Windows.Controls;using System.Windows.Input;using System.Windows.Media;using System.Windows.Shapes;
+using static REX.WoodenConstruction.MainEdgeLoop;using System;using System.Collections.Generic;using System.Collections.ObjectModel;using System.Collections.Specialized;using System.Linq;using System.Windows;using System.Windows.Controls;using System.Windows.Input;using System.Windows.Media;using System.Windows.Shapes;
 
 namespace REX.WoodenConstruction.Resources.Dialogs.Viewers
 {

@@ -1,4 +1,3 @@
-using REX.WoodenConstruction.Main.ExtensionImplementation.Enums;
 using System.Windows;
 using System.Windows.Input;
 

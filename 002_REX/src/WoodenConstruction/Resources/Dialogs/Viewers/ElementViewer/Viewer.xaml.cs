@@ -13,10 +13,7 @@ using XYZ = Autodesk.Revit.DB.XYZ;
 using REX.WoodenConstruction.Main.Abstract;
 using REX.WoodenConstruction.Main.ConcreteElements;
 using REX.WoodenConstruction.Main.ExtensionImplementation;
-using REX.WoodenConstruction.Main.ExtensionImplementation.Calculators;
 using REX.WoodenConstruction.Main.ExtensionImplementation.Events.EventArguments;
-using REX.WoodenConstruction.Main.ExtensionImplementation.Factories;
-using REX.WoodenConstruction.Main.Services.EventArguments;
 
 using System.ComponentModel;
 
