@@ -26,6 +26,10 @@ namespace Autodesk.Revit.DB
     public enum BuiltInParameter
     {
         ALL_MODEL_MARK = -1001203,
+        ALL_MODEL_DESCRIPTION,
+        ALL_MODEL_COST,
+        FAMILY_WIDTH_PARAM,
+        FAMILY_HEIGHT_PARAM,
         SECTION_NAME,
         STRUCTURAL_BEAM_END0_ELEVATION,
         STRUCTURAL_ELEVATION_AT_BOTTOM,

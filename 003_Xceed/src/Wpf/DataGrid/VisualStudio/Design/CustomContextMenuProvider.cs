@@ -9,8 +9,6 @@ using System.Windows.Controls;
 using Microsoft.Windows.Design;
 using Microsoft.Windows.Design.Model;
 using Microsoft.Windows.Design.Metadata;
-using Microsoft.Windows.Design.Policy;
-using Microsoft.Windows.Design.PropertyEditing;
 using Microsoft.Windows.Design.Features;
 using Microsoft.Windows.Design.Interaction;
 using System.ComponentModel.Design.Serialization;

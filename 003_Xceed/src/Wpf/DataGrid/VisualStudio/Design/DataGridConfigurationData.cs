@@ -16,6 +16,7 @@ using Microsoft.Windows.Design.Metadata;
 using Microsoft.Windows.Design.Model;
 using Xceed.Utils.Math;
 using Xceed.Wpf.DataGrid.Views;
+using ViewBase = Xceed.Wpf.DataGrid.Views.ViewBase;
 using Xceed.Wpf.DataGrid.Views.Surfaces;
 
 namespace Xceed.Wpf.DataGrid.VisualStudio.Design

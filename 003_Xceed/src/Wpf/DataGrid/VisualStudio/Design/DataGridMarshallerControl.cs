@@ -7,6 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using Xceed.Wpf.DataGrid.Views;
+using ViewBase = Xceed.Wpf.DataGrid.Views.ViewBase;
 using Xceed.Wpf.DataGrid.Views.Surfaces;
 using Xceed.Wpf.DataGrid.VisualStudio.Design.SampleData;
 

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using Microsoft.Windows.Design.Model;
-using Microsoft.Windows.Design.Editing;
 using Microsoft.Windows.Design.Features;
 using Microsoft.Windows.Design.Policies;
 using Microsoft.Windows.Design.Interaction;

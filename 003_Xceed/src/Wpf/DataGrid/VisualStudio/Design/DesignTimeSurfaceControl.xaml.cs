@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Windows.Design.Editing;
 using Microsoft.Windows.Design.Interaction;
 using Microsoft.Windows.Design.Model;
 using System.Reflection;

@@ -7,6 +7,7 @@ using System.Windows.Data;
 
 using Microsoft.Windows.Design.Model;
 using Xceed.Wpf.DataGrid.Views;
+using ViewBase = Xceed.Wpf.DataGrid.Views.ViewBase;
 
 namespace Xceed.Wpf.DataGrid.VisualStudio.Design
 {

@@ -1,0 +1,65 @@
+// Stand-in for the Visual Studio WPF designer (Microsoft.Windows.Design.Policies): item policies, which choose the items a feature applies to.
+using System;
+using System.Collections.Generic;
+using Microsoft.Windows.Design.Model;
+
+namespace Microsoft.Windows.Design.Policies
+{
+  public abstract class ItemPolicy
+  {
+    public EditingContext Context { get; private set; }
+
+    public abstract IEnumerable<ModelItem> PolicyItems { get; }
+
+    public event EventHandler<PolicyItemsChangedEventArgs> PolicyItemsChanged;
+
+    internal void Activate( EditingContext context )
+    {
+      this.Context = context;
+      this.OnActivated();
+    }
+
+    protected virtual void OnActivated()
+    {
+    }
+
+    protected virtual void OnDeactivated()
+    {
+    }
+
+    protected void OnPolicyItemsChanged( PolicyItemsChangedEventArgs e )
+    {
+      if( this.PolicyItemsChanged != null )
+      {
+        this.PolicyItemsChanged( this, e );
+      }
+    }
+  }
+
+  public class PolicyItemsChangedEventArgs : EventArgs
+  {
+    public PolicyItemsChangedEventArgs( ItemPolicy policy, IEnumerable<ModelItem> itemsAdded, IEnumerable<ModelItem> itemsRemoved )
+    {
+      this.Policy = policy;
+      this.ItemsAdded = itemsAdded;
+      this.ItemsRemoved = itemsRemoved;
+    }
+
+    public ItemPolicy Policy { get; private set; }
+
+    public IEnumerable<ModelItem> ItemsAdded { get; private set; }
+
+    public IEnumerable<ModelItem> ItemsRemoved { get; private set; }
+  }
+
+  [AttributeUsage( AttributeTargets.Class, AllowMultiple = true )]
+  public sealed class UsesItemPolicyAttribute : Attribute
+  {
+    public UsesItemPolicyAttribute( Type itemPolicyType )
+    {
+      this.ItemPolicyType = itemPolicyType;
+    }
+
+    public Type ItemPolicyType { get; private set; }
+  }
+}
