@@ -10,6 +10,7 @@ namespace REX.Tests
     /// <summary>
     /// The licence process control against the licence client stand-in, which holds no key.
     /// </summary>
+    [Collection("Host")]
     public class LayerLicenceTests : IDisposable
     {
         private const string FeatureNumberId = "57830073-DC33-4709-9108-403DA8A96E4A";
