@@ -14,7 +14,7 @@ namespace WoodenConstruction.Start
     {
         public static void Main()
         {
-            RevitApplication app = new RevitApplication("Autodesk Revit Structure 2011", "20100615_2115");
+            RevitApplication app = new RevitApplication("Structure 2011", "20100615_2115");
             Document doc = new Document(app, DisplayUnit.METRIC);
             new Level(doc, "Level 1", 10);
 

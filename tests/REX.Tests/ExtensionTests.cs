@@ -25,7 +25,7 @@ namespace REX.Tests
         [Fact]
         public void FamilyFileWritesTheEmbeddedFamilyTheHostLoads()
         {
-            RevitApplication app = new RevitApplication("Autodesk Revit Structure 2011", "20100615_2115");
+            RevitApplication app = new RevitApplication("Structure 2011", "20100615_2115");
             Document doc = new Document(app, DisplayUnit.METRIC);
 
             string path = new StorageManager(app).FamilyFile(FamilyEnum.GirderBeam);
@@ -142,6 +142,62 @@ namespace REX.Tests
 
             Assert.Equal(4, point.CastPointOnVector(new XYZ(0, 10, 0)), 9);
             Assert.Equal(-3, point.CastPointOnVector(new XYZ(-2, 0, 0)), 9);
+        }
+
+        [Fact]
+        public void StartedToClearTheExtensionClearsInsteadOfRunning()
+        {
+            ClearingApplication app = new ClearingApplication("ClearTest");
+            app.Started.Extension.References["REX_RunContext"] = "OperationClear";
+
+            Assert.True(app.Create());
+            Assert.True(app.Show());
+            Assert.Equal("Clear", app.Clearing.Calls);
+        }
+    }
+
+    /// <summary>
+    /// An extension with a form that notes whether the framework ran it or cleared it.
+    /// </summary>
+    public class ClearingExtension : HostExtension
+    {
+        public string Calls = "";
+        private readonly REX.Common.REXExtensionForm Form = new REX.Common.REXExtensionForm();
+
+        public ClearingExtension(REX.Common.REXApplication App) : base(App)
+        {
+        }
+
+        public override REX.Common.REXExtensionForm GetForm()
+        {
+            return Form;
+        }
+
+        public override void OnRun()
+        {
+            Calls += "Run";
+        }
+
+        public override bool OnClear(out bool Implemented)
+        {
+            Implemented = true;
+            Calls += "Clear";
+            return true;
+        }
+    }
+
+    public class ClearingApplication : HostApplication
+    {
+        public readonly ClearingExtension Clearing;
+
+        public ClearingApplication(string Name) : base(Name)
+        {
+            Clearing = new ClearingExtension(this);
+        }
+
+        public override REX.Common.REXExtension GetExtension()
+        {
+            return Clearing;
         }
     }
 }

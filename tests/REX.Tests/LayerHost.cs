@@ -66,7 +66,7 @@ namespace REX.Tests
         public HostApplication(string Name)
         {
             Ext = new HostExtension(this);
-            Revit = new RevitApplication("Autodesk Revit Structure 2011", "20100615_2115");
+            Revit = new RevitApplication("Structure 2011", "20100615_2115");
             Document = new Document(Revit, DisplayUnit.METRIC);
 
             ExternalCommandData CommandData = new ExternalCommandData(new UIApplication(Revit));

@@ -17,7 +17,7 @@ namespace REX.Tests
         [Fact]
         public void StartOnSelectedRoofFailsWithTheWpfLoadErrorAsMessage()
         {
-            RevitApplication app = new RevitApplication("Autodesk Revit Structure 2011", "20100615_2115");
+            RevitApplication app = new RevitApplication("Structure 2011", "20100615_2115");
             Document doc = new Document(app, DisplayUnit.METRIC);
             new Level(doc, "Level 1", 10);
             XYZ ridgeW = new XYZ(0, 12, 16), ridgeE = new XYZ(30, 12, 16);

@@ -25,7 +25,6 @@ namespace REX.Common
         }
 
         public int VersionCurrent;
-        public int VersionLoaded;
 
         private DataMode ModeRef = DataMode.ModeObject;
 
@@ -86,7 +85,7 @@ namespace REX.Common
         public bool Load(BinaryReader Data, DataMode ModeSet)
         {
             ModeRef = ModeSet;
-            VersionLoaded = Data.ReadInt32();
+            Data.ReadInt32();
             if (!OnLoad(ref Data))
                 return false;
             Stream DataStream = Data.BaseStream;

@@ -83,16 +83,6 @@ namespace REX.Common
         {
             get { return RevitRef; }
         }
-
-        public REXData Data
-        {
-            get { return GetData(); }
-        }
-
-        public REXResults Results
-        {
-            get { return GetResults(); }
-        }
         #endregion
 
         #region Parts supplied by the extension
@@ -203,14 +193,24 @@ namespace REX.Common
         }
 
         /// <summary>
-        /// Calculation: returns false when the extension refuses to run.
+        /// Calculation: returns false when the extension refuses to run. Started to clear
+        /// (OperationClear), the extension clears its data instead.
         /// </summary>
         public virtual bool Run()
         {
-            if (!OnCanRun())
-                return false;
-            OnRun();
-            OnShowResults();
+            bool Implemented;
+            if (ExtensionContext.Control.StandardRunContext == REXExtensionContext.REXStandardRunContext.OperationClear)
+            {
+                if (!OnClear(out Implemented))
+                    return false;
+            }
+            else
+            {
+                if (!OnCanRun())
+                    return false;
+                OnRun();
+                OnShowResults();
+            }
             ThisContext.Extension.Result = REXResultType.ExtensionOk;
             return true;
         }

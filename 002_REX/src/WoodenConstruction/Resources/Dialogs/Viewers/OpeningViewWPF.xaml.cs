@@ -140,11 +140,11 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers
             Storehouse.Instance.CurrentViewer = viewer;
             numericWidth.Focus();
             ((System.Windows.Controls.TextBox)this.numericWidth).Text = 
-                Main.RexValue.ConvertLengthBaseToDisplayValue(DefaultValuesManager.Instance.GriderTab.Width)
+                Main.RexValue.ConvertLengthBaseToDisplayValue(DefaultValuesManager.Instance.OpeningTab.Width)
                 .ToString(precision);
 
             ((System.Windows.Controls.TextBox)this.numericHeight).Text =
-                Main.RexValue.ConvertLengthBaseToDisplayValue(DefaultValuesManager.Instance.GriderTab.Height)
+                Main.RexValue.ConvertLengthBaseToDisplayValue(DefaultValuesManager.Instance.OpeningTab.Height)
                 .ToString(precision);
 
             // Subscribed after the default width and height are written.
@@ -340,7 +340,7 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers
             {
                 double newValue = Double.Parse(((System.Windows.Controls.TextBox)this.numericHeight).Text);
                 SelectedElements.ToList().ForEach(element => element.HeightDisplay = newValue);
-                DefaultValuesManager.Instance.OpeningTab.Width = Main.RexValue.ConvertLengthDisplayToBaseValue(newValue);
+                DefaultValuesManager.Instance.OpeningTab.Height = Main.RexValue.ConvertLengthDisplayToBaseValue(newValue);
                 if (!_isNormUpdated)
                     cbNormalizedValue.SelectedValue = null;
             }
