@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Microsoft.Windows.Design;
 using Microsoft.Windows.Design.Features;
 using Microsoft.Windows.Design.Interaction;
@@ -11,8 +12,8 @@ namespace Xceed.Design.Example
 {
   /// <summary>
   /// Plays the designer: registers the design assembly's metadata, puts a grid with two columns in
-  /// a document, lets the default initializer size it, selects it and picks "Configure..." in its
-  /// context menu, then prints what the dialog left in the document.
+  /// a document, lets the default initializer size it, lays the design surface over it, selects it
+  /// and picks "Configure..." in its context menu, then prints what the dialog left in the document.
   /// </summary>
   internal static class Program
   {
@@ -33,6 +34,7 @@ namespace Xceed.Design.Example
         grid.Properties[ "Columns" ].Collection.Add( column );
       }
 
+      context.Items.SetValue( new CurrentDesignerView( new DesignerView( context ) ) );
       FeatureManager features = new FeatureManager( context );
       foreach( DefaultInitializer initializer in features.CreateFeatureProviders( typeof( DefaultInitializer ), grid ) )
       {
@@ -40,7 +42,13 @@ namespace Xceed.Design.Example
       }
       Console.WriteLine( "New grid: {0} x {1}", grid.Properties[ "Width" ].Value.GetCurrentValue(), grid.Properties[ "Height" ].Value.GetCurrentValue() );
 
+      // The design surface over the grid is dimmed until the grid is the primary selection.
+      IEnumerable<FeatureProvider> surfaces = features.CreateFeatureProviders( typeof( AdornerProvider ), grid );
       SelectionOperations.SelectOnly( context, grid );
+      foreach( AdornerProvider surface in surfaces )
+      {
+        Console.WriteLine( "Surface opacity: {0}", ( ( AdornerPanel )surface.Adorners[ 0 ] ).Children[ 1 ].Opacity );
+      }
       foreach( ContextMenuProvider menu in features.CreateFeatureProviders( typeof( ContextMenuProvider ), grid ) )
       {
         foreach( MenuAction action in menu.Items )

@@ -66,11 +66,20 @@ namespace Microsoft.Windows.Design
       }
     }
 
+    /// <summary>
+    /// A subscriber is first told of the item already there, if one is.
+    /// </summary>
     public void Subscribe<TContextItemType>( SubscribeContextCallback<TContextItemType> callback ) where TContextItemType : ContextItem
     {
       Delegate existing;
       m_subscribers.TryGetValue( typeof( TContextItemType ), out existing );
       m_subscribers[ typeof( TContextItemType ) ] = Delegate.Combine( existing, callback );
+
+      ContextItem value;
+      if( m_values.TryGetValue( typeof( TContextItemType ), out value ) )
+      {
+        callback( ( TContextItemType )value );
+      }
     }
 
     public void Unsubscribe<TContextItemType>( SubscribeContextCallback<TContextItemType> callback ) where TContextItemType : ContextItem
@@ -140,9 +149,6 @@ namespace Microsoft.Windows.Design
 
     public ToolboxBrowsableAttribute( bool browsable )
     {
-      this.Browsable = browsable;
     }
-
-    public bool Browsable { get; private set; }
   }
 }

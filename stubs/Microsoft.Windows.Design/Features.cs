@@ -1,6 +1,7 @@
 // Stand-in for the Visual Studio WPF designer (Microsoft.Windows.Design.Features): feature providers, their connectors and the feature manager.
 using System;
 using System.Collections.Generic;
+using System.Windows;
 using Microsoft.Windows.Design.Interaction;
 using Microsoft.Windows.Design.Metadata;
 using Microsoft.Windows.Design.Model;
@@ -73,7 +74,8 @@ namespace Microsoft.Windows.Design.Features
 
     /// <summary>
     /// Makes the providers of the given kind that the metadata store attaches to the item's type,
-    /// after the connectors and item policies they name.
+    /// after the connectors and item policies they name. An adorner provider is activated on the
+    /// item, whose object is its view.
     /// </summary>
     public IEnumerable<FeatureProvider> CreateFeatureProviders( Type featureProviderType, ModelItem item )
     {
@@ -110,6 +112,7 @@ namespace Microsoft.Windows.Design.Features
         if( adornerProvider != null )
         {
           adornerProvider.Context = m_context;
+          adornerProvider.Activate( item, item.GetCurrentValue() as DependencyObject );
         }
         providers.Add( provider );
       }

@@ -136,11 +136,11 @@ namespace Microsoft.Windows.Design.Interaction
       get { return m_adorners; }
     }
 
-    protected virtual void Activate( ModelItem item, DependencyObject view )
+    protected internal virtual void Activate( ModelItem item, DependencyObject view )
     {
     }
 
-    protected virtual void Deactivate()
+    protected internal virtual void Deactivate()
     {
     }
   }

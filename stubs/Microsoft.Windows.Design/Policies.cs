@@ -40,16 +40,7 @@ namespace Microsoft.Windows.Design.Policies
   {
     public PolicyItemsChangedEventArgs( ItemPolicy policy, IEnumerable<ModelItem> itemsAdded, IEnumerable<ModelItem> itemsRemoved )
     {
-      this.Policy = policy;
-      this.ItemsAdded = itemsAdded;
-      this.ItemsRemoved = itemsRemoved;
     }
-
-    public ItemPolicy Policy { get; private set; }
-
-    public IEnumerable<ModelItem> ItemsAdded { get; private set; }
-
-    public IEnumerable<ModelItem> ItemsRemoved { get; private set; }
   }
 
   [AttributeUsage( AttributeTargets.Class, AllowMultiple = true )]

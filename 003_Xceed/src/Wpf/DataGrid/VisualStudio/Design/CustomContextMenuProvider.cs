@@ -22,10 +22,10 @@ namespace Xceed.Wpf.DataGrid.VisualStudio.Design
   public class CustomContextMenuProvider : PrimarySelectionContextMenuProvider
   {
     /// <summary>
-    /// The menu icon URIs are built from this string. Its assembly name, version and key token must
-    /// match this assembly, or the icons will not load.
+    /// The menu icon URIs are built from this string. Its assembly name and version must match this
+    /// assembly, or the icons will not load.
     /// </summary>
-    const string CurrentAssemblyPackUri = "pack://application:,,,/Xceed.Wpf.DataGrid.VisualStudio.Design,Version=3.1.9069.14010,PublicKeyToken=ba83ff368b7563c6";
+    const string CurrentAssemblyPackUri = "pack://application:,,,/Xceed.Wpf.DataGrid.VisualStudio.Design,Version=3.1.9069.14010";
 
     private MenuAction m_aboutMenuAction;
     private MenuAction m_configureGridMenuAction;

@@ -3130,7 +3130,7 @@ namespace Xceed.Wpf.DataGrid.VisualStudio.Design
       {
         if( s_cardflowView3DPresetList == null )
         {
-          string assemblyPackUriInfo = "pack://application:,,,/Xceed.Wpf.DataGrid.VisualStudio.Design,Version=3.1.9069.14010,PublicKeyToken=ba83ff368b7563c6;component/Resources/";
+          string assemblyPackUriInfo = "pack://application:,,,/Xceed.Wpf.DataGrid.VisualStudio.Design,Version=3.1.9069.14010;component/Resources/";
 
           s_cardflowView3DPresetList = new Dictionary<ResourceDictionary, string>();
           s_cardflowView3DPresetList.Add( s_defaultValuesResourceDictionary, "Default" );
@@ -4078,7 +4078,7 @@ namespace Xceed.Wpf.DataGrid.VisualStudio.Design
 
         foreach( ModelItem columnMI in columnsMIC )
         {
-          if( ( fieldName == columnMI.Properties[ Column.FieldNameProperty ].Value.GetCurrentValue() ) && ( !processedItemList.Contains( columnMI ) ) )
+          if( object.Equals( fieldName, columnMI.Properties[ Column.FieldNameProperty ].Value.GetCurrentValue() ) && ( !processedItemList.Contains( columnMI ) ) )
           {
             ModelEditingScope transaction = m_gridMI.BeginEdit( "Modify Column " + fieldName );
 
@@ -4136,7 +4136,7 @@ namespace Xceed.Wpf.DataGrid.VisualStudio.Design
 
           foreach( ColumnItem columnItem in this.Columns )
           {
-            if( columnItem.GetRawFieldName() == fieldName )
+            if( object.Equals( columnItem.GetRawFieldName(), fieldName ) )
             {
               removeColumnMIList.Remove( columnMI );
               break;
@@ -4178,7 +4178,7 @@ namespace Xceed.Wpf.DataGrid.VisualStudio.Design
 
             foreach( ModelItem columnMI in columnsMIC )
             {
-              if( fieldName == columnMI.Properties[ Column.FieldNameProperty ].Value.GetCurrentValue() )
+              if( object.Equals( fieldName, columnMI.Properties[ Column.FieldNameProperty ].Value.GetCurrentValue() ) )
               {
                 int wantedIndex = this.Columns.IndexOf( columnItem );
                 int columnMIIndex = columnsMIC.IndexOf( columnMI );
