@@ -38,16 +38,6 @@ namespace Autodesk.Common.AResourcesControl
         /// </summary>
         public long Language
         {
-            get
-            {
-                switch (CultureName)
-                {
-                    case "en-US": return 1;
-                    case "fr-FR": return 33;
-                    case "pl-PL": return 48;
-                    default: return 0;
-                }
-            }
             set
             {
                 switch (value)

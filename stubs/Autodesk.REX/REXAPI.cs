@@ -28,7 +28,5 @@ namespace REX.API
     /// </summary>
     public interface IExtensionAPI
     {
-        IAutomation Automation { get; }
-        IReinforcement Reinforcement { get; }
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for the extension framework's engine services: errors, progress windows, texts (Autodesk.REX.Common).
-using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -10,24 +9,19 @@ namespace Autodesk.REX.Common
     /// </summary>
     public class REXEngineErrors
     {
-        private class Entry
-        {
-            public string Text;
-            public string Details;
-            public object Source;
-            public REXErrorLevel Level;
-        }
-
-        private readonly List<Entry> Entries = new List<Entry>();
+        private int Count;
 
         public bool Is
         {
-            get { return Entries.Count > 0; }
+            get { return Count > 0; }
         }
 
+        /// <summary>
+        /// Nothing lists the errors, so only their number is kept.
+        /// </summary>
         public void AddError(string Text, string Details, object Source, REXErrorLevel Level)
         {
-            Entries.Add(new Entry { Text = Text, Details = Details, Source = Source, Level = Level });
+            Count++;
         }
     }
 

@@ -63,8 +63,6 @@ namespace Autodesk.REX.Controls.CREXToolbox
             }
 
             protected override void InsertItem(int index, T item) { base.InsertItem(index, item); Changed(); }
-            protected override void SetItem(int index, T item) { base.SetItem(index, item); Changed(); }
-            protected override void RemoveItem(int index) { base.RemoveItem(index); Changed(); }
             protected override void ClearItems() { base.ClearItems(); Changed(); }
         }
 

@@ -33,10 +33,10 @@ namespace Autodesk.REX.Controls.Common
         string Text { get; }
         bool Complex { get; }
         EControlType DataType { get; set; }
-        string Separator { get; set; }
-        bool EngineeringFormat { get; set; }
-        double RoundingIncrement { get; set; }
-        string UnitSymbol { get; set; }
+        string Separator { set; }
+        bool EngineeringFormat { set; }
+        double RoundingIncrement { set; }
+        string UnitSymbol { set; }
         double RangeMin { get; set; }
         double RangeMax { get; set; }
         bool RangeMinCheck { get; set; }

@@ -58,10 +58,6 @@ namespace Microsoft.Windows.Design.Interaction
 
   public class CurrentDesignerView : ContextItem
   {
-    public CurrentDesignerView()
-    {
-    }
-
     public CurrentDesignerView( DesignerView view )
     {
       this.View = view;

@@ -202,7 +202,7 @@ namespace Microsoft.Windows.Design.Model
       m_property = property;
     }
 
-    public Type PropertyType
+    private Type PropertyType
     {
       get { return ( m_dependencyProperty != null ) ? m_dependencyProperty.PropertyType : m_property.PropertyType; }
     }

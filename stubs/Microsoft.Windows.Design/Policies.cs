@@ -11,8 +11,6 @@ namespace Microsoft.Windows.Design.Policies
 
     public abstract IEnumerable<ModelItem> PolicyItems { get; }
 
-    public event EventHandler<PolicyItemsChangedEventArgs> PolicyItemsChanged;
-
     internal void Activate( EditingContext context )
     {
       this.Context = context;
@@ -27,12 +25,10 @@ namespace Microsoft.Windows.Design.Policies
     {
     }
 
+    // Nothing in this stand-in follows a policy's items: the feature manager makes providers
+    // for the item it is given.
     protected void OnPolicyItemsChanged( PolicyItemsChangedEventArgs e )
     {
-      if( this.PolicyItemsChanged != null )
-      {
-        this.PolicyItemsChanged( this, e );
-      }
     }
   }
 

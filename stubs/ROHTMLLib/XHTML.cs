@@ -1,8 +1,6 @@
 // Stand-in for the XHTML document COM library's interop types (ROHTMLLib): the document, element and
-// table interfaces and their classes, whose class ids the callers read. No COM here, and callers use
-// no members, so the types carry none.
-using System.Runtime.InteropServices;
-
+// table interfaces and their classes, whose class ids (the GUIDs the runtime gives the types) the
+// callers read. No COM here, and callers use no members, so the types carry none.
 namespace ROHTMLLib
 {
     public interface IXHTMLDocument
@@ -17,17 +15,14 @@ namespace ROHTMLLib
     {
     }
 
-    [Guid("83F84EFB-463D-45EB-9C0F-8A3D034C0BFD")]
     public class XHTMLDocumentClass : IXHTMLDocument
     {
     }
 
-    [Guid("8CFBF8F2-EAC6-4393-ABA9-1CB33CE9E9DA")]
     public class XHTMLElementClass : IXHTMLElement
     {
     }
 
-    [Guid("044072D9-B5F5-4A7B-AE95-6160B44F2B53")]
     public class XHTMLTableClass : IXHTMLTable
     {
     }

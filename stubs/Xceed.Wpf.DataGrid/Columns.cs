@@ -21,13 +21,13 @@ namespace Xceed.Wpf.DataGrid
     private readonly double m_value;
   }
 
-  public class ColumnCollection : ObservableCollection<ColumnBase>
+  public class ColumnCollection : ObservableCollection<Column>
   {
-    public ColumnBase this[ string fieldName ]
+    public Column this[ string fieldName ]
     {
       get
       {
-        foreach( ColumnBase column in this )
+        foreach( Column column in this )
         {
           if( column.FieldName == fieldName )
             return column;
@@ -38,64 +38,67 @@ namespace Xceed.Wpf.DataGrid
     }
   }
 
-  public abstract class ColumnBase : DependencyObject
+  public class Column : DependencyObject
   {
     public static readonly DependencyProperty FieldNameProperty = DependencyProperty.Register(
-      "FieldName", typeof( string ), typeof( ColumnBase ), new PropertyMetadata( null ) );
+      "FieldName", typeof( string ), typeof( Column ), new PropertyMetadata( null ) );
 
     public static readonly DependencyProperty TitleProperty = DependencyProperty.Register(
-      "Title", typeof( object ), typeof( ColumnBase ), new PropertyMetadata( null ) );
+      "Title", typeof( object ), typeof( Column ), new PropertyMetadata( null ) );
 
     public static readonly DependencyProperty TitleTemplateProperty = DependencyProperty.Register(
-      "TitleTemplate", typeof( DataTemplate ), typeof( ColumnBase ), new PropertyMetadata( null ) );
+      "TitleTemplate", typeof( DataTemplate ), typeof( Column ), new PropertyMetadata( null ) );
 
     public static readonly DependencyProperty TitleTemplateSelectorProperty = DependencyProperty.Register(
-      "TitleTemplateSelector", typeof( System.Windows.Controls.DataTemplateSelector ), typeof( ColumnBase ), new PropertyMetadata( null ) );
+      "TitleTemplateSelector", typeof( System.Windows.Controls.DataTemplateSelector ), typeof( Column ), new PropertyMetadata( null ) );
 
     public static readonly DependencyProperty VisibleProperty = DependencyProperty.Register(
-      "Visible", typeof( bool ), typeof( ColumnBase ), new PropertyMetadata( true ) );
+      "Visible", typeof( bool ), typeof( Column ), new PropertyMetadata( true ) );
 
     public static readonly DependencyProperty WidthProperty = DependencyProperty.Register(
-      "Width", typeof( ColumnWidth ), typeof( ColumnBase ), new PropertyMetadata( new ColumnWidth( 125d ) ) );
+      "Width", typeof( ColumnWidth ), typeof( Column ), new PropertyMetadata( new ColumnWidth( 125d ) ) );
 
     public static readonly DependencyProperty MinWidthProperty = DependencyProperty.Register(
-      "MinWidth", typeof( double ), typeof( ColumnBase ), new PropertyMetadata( 0d ) );
+      "MinWidth", typeof( double ), typeof( Column ), new PropertyMetadata( 0d ) );
 
     public static readonly DependencyProperty MaxWidthProperty = DependencyProperty.Register(
-      "MaxWidth", typeof( double ), typeof( ColumnBase ), new PropertyMetadata( double.PositiveInfinity ) );
+      "MaxWidth", typeof( double ), typeof( Column ), new PropertyMetadata( double.PositiveInfinity ) );
 
     public static readonly DependencyProperty ReadOnlyProperty = DependencyProperty.Register(
-      "ReadOnly", typeof( bool ), typeof( ColumnBase ), new PropertyMetadata( false ) );
+      "ReadOnly", typeof( bool ), typeof( Column ), new PropertyMetadata( false ) );
 
     public static readonly DependencyProperty IsMainColumnProperty = DependencyProperty.Register(
-      "IsMainColumn", typeof( bool ), typeof( ColumnBase ), new PropertyMetadata( false ) );
+      "IsMainColumn", typeof( bool ), typeof( Column ), new PropertyMetadata( false ) );
 
     public static readonly DependencyProperty ShowInColumnChooserProperty = DependencyProperty.Register(
-      "ShowInColumnChooser", typeof( bool ), typeof( ColumnBase ), new PropertyMetadata( true ) );
+      "ShowInColumnChooser", typeof( bool ), typeof( Column ), new PropertyMetadata( true ) );
 
     public static readonly DependencyProperty TextTrimmingProperty = DependencyProperty.Register(
-      "TextTrimming", typeof( TextTrimming ), typeof( ColumnBase ), new PropertyMetadata( TextTrimming.None ) );
+      "TextTrimming", typeof( TextTrimming ), typeof( Column ), new PropertyMetadata( TextTrimming.None ) );
 
     public static readonly DependencyProperty TextWrappingProperty = DependencyProperty.Register(
-      "TextWrapping", typeof( TextWrapping ), typeof( ColumnBase ), new PropertyMetadata( TextWrapping.NoWrap ) );
+      "TextWrapping", typeof( TextWrapping ), typeof( Column ), new PropertyMetadata( TextWrapping.NoWrap ) );
 
     public static readonly DependencyProperty CellContentTemplateProperty = DependencyProperty.Register(
-      "CellContentTemplate", typeof( DataTemplate ), typeof( ColumnBase ), new PropertyMetadata( null ) );
+      "CellContentTemplate", typeof( DataTemplate ), typeof( Column ), new PropertyMetadata( null ) );
 
     public static readonly DependencyProperty CellContentTemplateSelectorProperty = DependencyProperty.Register(
-      "CellContentTemplateSelector", typeof( System.Windows.Controls.DataTemplateSelector ), typeof( ColumnBase ), new PropertyMetadata( null ) );
+      "CellContentTemplateSelector", typeof( System.Windows.Controls.DataTemplateSelector ), typeof( Column ), new PropertyMetadata( null ) );
 
     public static readonly DependencyProperty CellEditorProperty = DependencyProperty.Register(
-      "CellEditor", typeof( object ), typeof( ColumnBase ), new PropertyMetadata( null ) );
+      "CellEditor", typeof( object ), typeof( Column ), new PropertyMetadata( null ) );
 
     public static readonly DependencyProperty CellErrorStyleProperty = DependencyProperty.Register(
-      "CellErrorStyle", typeof( Style ), typeof( ColumnBase ), new PropertyMetadata( null ) );
+      "CellErrorStyle", typeof( Style ), typeof( Column ), new PropertyMetadata( null ) );
 
     public static readonly DependencyProperty GroupValueTemplateProperty = DependencyProperty.Register(
-      "GroupValueTemplate", typeof( DataTemplate ), typeof( ColumnBase ), new PropertyMetadata( null ) );
+      "GroupValueTemplate", typeof( DataTemplate ), typeof( Column ), new PropertyMetadata( null ) );
+
+    public static readonly DependencyProperty AutoFilterControlStyleProperty = DependencyProperty.Register(
+      "AutoFilterControlStyle", typeof( Style ), typeof( Column ), new PropertyMetadata( null ) );
 
     public static readonly DependencyProperty GroupValueTemplateSelectorProperty = DependencyProperty.Register(
-      "GroupValueTemplateSelector", typeof( System.Windows.Controls.DataTemplateSelector ), typeof( ColumnBase ), new PropertyMetadata( null ) );
+      "GroupValueTemplateSelector", typeof( System.Windows.Controls.DataTemplateSelector ), typeof( Column ), new PropertyMetadata( null ) );
 
     public string FieldName
     {
@@ -107,18 +110,6 @@ namespace Xceed.Wpf.DataGrid
     {
       get { return this.GetValue( TitleProperty ); }
       set { this.SetValue( TitleProperty, value ); }
-    }
-
-    public DataTemplate TitleTemplate
-    {
-      get { return ( DataTemplate )this.GetValue( TitleTemplateProperty ); }
-      set { this.SetValue( TitleTemplateProperty, value ); }
-    }
-
-    public System.Windows.Controls.DataTemplateSelector TitleTemplateSelector
-    {
-      get { return ( System.Windows.Controls.DataTemplateSelector )this.GetValue( TitleTemplateSelectorProperty ); }
-      set { this.SetValue( TitleTemplateSelectorProperty, value ); }
     }
 
     public bool Visible
@@ -181,53 +172,11 @@ namespace Xceed.Wpf.DataGrid
       set { this.SetValue( CellContentTemplateProperty, value ); }
     }
 
-    public System.Windows.Controls.DataTemplateSelector CellContentTemplateSelector
-    {
-      get { return ( System.Windows.Controls.DataTemplateSelector )this.GetValue( CellContentTemplateSelectorProperty ); }
-      set { this.SetValue( CellContentTemplateSelectorProperty, value ); }
-    }
-
-    public object CellEditor
-    {
-      get { return this.GetValue( CellEditorProperty ); }
-      set { this.SetValue( CellEditorProperty, value ); }
-    }
-
-    public Style CellErrorStyle
-    {
-      get { return ( Style )this.GetValue( CellErrorStyleProperty ); }
-      set { this.SetValue( CellErrorStyleProperty, value ); }
-    }
-
-    public DataTemplate GroupValueTemplate
-    {
-      get { return ( DataTemplate )this.GetValue( GroupValueTemplateProperty ); }
-      set { this.SetValue( GroupValueTemplateProperty, value ); }
-    }
-
-    public System.Windows.Controls.DataTemplateSelector GroupValueTemplateSelector
-    {
-      get { return ( System.Windows.Controls.DataTemplateSelector )this.GetValue( GroupValueTemplateSelectorProperty ); }
-      set { this.SetValue( GroupValueTemplateSelectorProperty, value ); }
-    }
-
     public Collection<CellValidationRule> CellValidationRules
     {
       get { return m_cellValidationRules; }
     }
 
     private readonly Collection<CellValidationRule> m_cellValidationRules = new Collection<CellValidationRule>();
-  }
-
-  public class Column : ColumnBase
-  {
-    public static readonly DependencyProperty AutoFilterControlStyleProperty = DependencyProperty.Register(
-      "AutoFilterControlStyle", typeof( Style ), typeof( Column ), new PropertyMetadata( null ) );
-
-    public Style AutoFilterControlStyle
-    {
-      get { return ( Style )this.GetValue( AutoFilterControlStyleProperty ); }
-      set { this.SetValue( AutoFilterControlStyleProperty, value ); }
-    }
   }
 }

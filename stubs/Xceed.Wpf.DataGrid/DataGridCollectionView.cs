@@ -1,6 +1,6 @@
 // Stand-in for the WPF data grid runtime (Xceed.Wpf.DataGrid): the grid's collection view over a
-// list (grouping, sorting, filtering and editing from ListCollectionView), with one item property
-// per property of the source's items, and its group description.
+// typed list such as a data view (grouping, sorting, filtering and editing from ListCollectionView),
+// with one item property per property the list gives its items, and its group description.
 using System.Collections;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -13,13 +13,7 @@ namespace Xceed.Wpf.DataGrid
     public DataGridCollectionView( IEnumerable collection )
       : base( ( IList )collection )
     {
-      ITypedList typedList = collection as ITypedList;
-      PropertyDescriptorCollection properties =
-        ( typedList != null ) ? typedList.GetItemProperties( null )
-        : ( this.Count > 0 ) ? TypeDescriptor.GetProperties( this.GetItemAt( 0 ) )
-        : PropertyDescriptorCollection.Empty;
-
-      foreach( PropertyDescriptor property in properties )
+      foreach( PropertyDescriptor property in ( ( ITypedList )collection ).GetItemProperties( null ) )
       {
         m_itemProperties.Add( new DataGridItemProperty( property.Name ) );
       }

@@ -73,66 +73,6 @@ namespace Xceed.Wpf.DataGrid
       set { this.SetValue( AutoCreateColumnsProperty, value ); }
     }
 
-    public CellEditorDisplayConditions CellEditorDisplayConditions
-    {
-      get { return ( CellEditorDisplayConditions )this.GetValue( CellEditorDisplayConditionsProperty ); }
-      set { this.SetValue( CellEditorDisplayConditionsProperty, value ); }
-    }
-
-    public Style CellErrorStyle
-    {
-      get { return ( Style )this.GetValue( CellErrorStyleProperty ); }
-      set { this.SetValue( CellErrorStyleProperty, value ); }
-    }
-
-    public object DefaultGroupConfiguration
-    {
-      get { return this.GetValue( DefaultGroupConfigurationProperty ); }
-      set { this.SetValue( DefaultGroupConfigurationProperty, value ); }
-    }
-
-    public EditTriggers EditTriggers
-    {
-      get { return ( EditTriggers )this.GetValue( EditTriggersProperty ); }
-      set { this.SetValue( EditTriggersProperty, value ); }
-    }
-
-    public bool IsDeleteCommandEnabled
-    {
-      get { return ( bool )this.GetValue( IsDeleteCommandEnabledProperty ); }
-      set { this.SetValue( IsDeleteCommandEnabledProperty, value ); }
-    }
-
-    public ItemScrollingBehavior ItemScrollingBehavior
-    {
-      get { return ( ItemScrollingBehavior )this.GetValue( ItemScrollingBehaviorProperty ); }
-      set { this.SetValue( ItemScrollingBehaviorProperty, value ); }
-    }
-
-    public NavigationBehavior NavigationBehavior
-    {
-      get { return ( NavigationBehavior )this.GetValue( NavigationBehaviorProperty ); }
-      set { this.SetValue( NavigationBehaviorProperty, value ); }
-    }
-
-    public bool ReadOnly
-    {
-      get { return ( bool )this.GetValue( ReadOnlyProperty ); }
-      set { this.SetValue( ReadOnlyProperty, value ); }
-    }
-
-    public SelectionMode SelectionMode
-    {
-      get { return ( SelectionMode )this.GetValue( SelectionModeProperty ); }
-      set { this.SetValue( SelectionModeProperty, value ); }
-    }
-
-    public DataGridUpdateSourceTrigger UpdateSourceTrigger
-    {
-      get { return ( DataGridUpdateSourceTrigger )this.GetValue( UpdateSourceTriggerProperty ); }
-      set { this.SetValue( UpdateSourceTriggerProperty, value ); }
-    }
-
     public object CurrentItem
     {
       get { return this.GetValue( CurrentItemProperty ); }

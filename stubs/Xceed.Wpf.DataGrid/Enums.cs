@@ -51,7 +51,6 @@ namespace Xceed.Wpf.DataGrid
   public enum AutoFilterMode
   {
     None,
-    And,
-    Or
+    And
   }
 }

@@ -57,7 +57,7 @@ namespace Xceed.Wpf.DataGrid
   {
   }
 
-  public abstract class Cell : ContentControl
+  public class DataCell : ContentControl
   {
     // The row is the nearest Row among the cell's visual ancestors.
     public Row ParentRow
@@ -80,10 +80,6 @@ namespace Xceed.Wpf.DataGrid
     }
   }
 
-  public class DataCell : Cell
-  {
-  }
-
   public class GroupByControl : Control
   {
     public static readonly DependencyProperty AllowGroupingModificationProperty = DependencyProperty.Register(
@@ -93,7 +89,7 @@ namespace Xceed.Wpf.DataGrid
 
     public static readonly DependencyProperty NoGroupContentProperty = DependencyProperty.Register(
       "NoGroupContent", typeof( object ), typeof( GroupByControl ),
-      new FrameworkPropertyMetadata( "Drop a column header here to group by that column." ) );
+      new FrameworkPropertyMetadata( "No groups" ) );
 
     public bool AllowGroupingModification
     {

@@ -8,14 +8,7 @@ namespace CommonControls.Tests
     {
         class Progress : IREXProgress
         {
-            private readonly Form window = new Form();
-            private readonly Label label = new Label();
             public bool Hidden;
-
-            public Progress()
-            {
-                window.Controls.Add(label);
-            }
 
             public string Header { get; set; }
             public string Text { get; set; }

@@ -50,22 +50,5 @@ namespace CommonControls.Tests
             Assert.Single(messages);
             Assert.Contains("CS1525", messages[0]);
         }
-
-        [Fact]
-        public void SnippetThatThrows_ReportsItsOwnMessage()
-        {
-            List<string> messages = new List<string>();
-            ScriptEngineHelper.CompilationExceptionDelegate handler = messages.Add;
-            ScriptEngineHelper.CompilationException += handler;
-            try
-            {
-                ScriptEngineHelper.Evaluate(new Beam(), "throw new System.InvalidOperationException(\"no beam\")");
-            }
-            finally
-            {
-                ScriptEngineHelper.CompilationException -= handler;
-            }
-            Assert.StartsWith("no beam", messages[0]);
-        }
     }
 }

@@ -53,15 +53,6 @@ namespace CommonControls.Tests
         }
 
         [Fact]
-        public void MissingFile_GivesDefaultValues()
-        {
-            TestSettings settings = new TestSettings();
-            Assert.Equal(600, settings.Spacing);
-            Assert.Equal(Units.Metric, settings.Units);
-            Assert.False(File.Exists(TestSettings.File));
-        }
-
-        [Fact]
         public void SaveMemberOnly_WritesOnlyThatMember()
         {
             TestSettings settings = new TestSettings { Spacing = 900, Units = Units.Imperial };

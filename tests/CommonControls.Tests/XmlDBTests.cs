@@ -30,6 +30,7 @@ namespace CommonControls.Tests
             Assert.Equal("R2", Assert.Single(XmlDBBase.Search<Rafter>(r => r.Length > 5)).Name);
             Assert.Equal(r1.Identity, Assert.Single(XmlDBBase.Search<Rafter>("Rafter[Name='R1']")).Identity);
             Assert.Equal(5.8, XmlDBBase.GetSingle<Rafter>(r => r.Identity == r2.Identity).Length);
+            Assert.Null(XmlDBBase.GetSingle<Rafter>(r => r.Name == "R9"));
 
             r1.Delete(true);
             XmlDBState.DatabasePath = XmlDBState.DatabasePath;
@@ -54,13 +55,6 @@ namespace CommonControls.Tests
 
             Assert.Single(XmlDBBase.Search<Rafter>(r => true));
             Assert.False(File.Exists(XmlDBState.DatabasePath));
-        }
-
-        [Fact]
-        public void GetSingle_WithoutMatch_GivesNull()
-        {
-            new Rafter { Name = "R1" }.Save();
-            Assert.Null(XmlDBBase.GetSingle<Rafter>(r => r.Name == "R9"));
         }
     }
 }

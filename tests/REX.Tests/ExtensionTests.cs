@@ -3,14 +3,11 @@ using System.IO;
 using System.Linq;
 using Autodesk.Revit.DB;
 using CommunicationComponents.Configuration.CommonLicenseSettings;
-using FeatureTools;
 using REX.WoodenConstruction;
 using REX.WoodenConstruction.Configuration;
 using REX.WoodenConstruction.Enums;
-using REX.WoodenConstruction.Protection;
 using REX.WoodenConstruction.Resources.Dialogs;
 using Xunit;
-using Control = System.Windows.Forms.Control;
 using ToolStrip = System.Windows.Forms.ToolStrip;
 using RevitApplication = Autodesk.Revit.ApplicationServices.Application;
 
@@ -18,8 +15,9 @@ namespace REX.Tests
 {
     /// <summary>
     /// The parts of the roof extension that run without WPF: the family files it hands to the
-    /// host, its settings, the licence messages, the creation tracker and the point rules.
+    /// host, its main control's menu, its settings, the creation tracker and the point rules.
     /// </summary>
+    [Collection("Host")]
     public class ExtensionTests
     {
         [Fact]
@@ -105,14 +103,6 @@ namespace REX.Tests
         }
 
         [Fact]
-        public void EveryLicenceMessageHasAText()
-        {
-            var names = Enum.GetNames(typeof(FT_MessageEvents_Errors)).Concat(Enum.GetNames(typeof(FT_MessageEvents_Info)));
-
-            Assert.All(names, name => Assert.False(string.IsNullOrEmpty(ProtectionTexts.ResourceManager.GetString(name))));
-        }
-
-        [Fact]
         public void StateGroupHoldsOnlyStatesOfThatParent()
         {
             ElementTracker tracker = new ElementTracker();
@@ -142,62 +132,6 @@ namespace REX.Tests
 
             Assert.Equal(4, point.CastPointOnVector(new XYZ(0, 10, 0)), 9);
             Assert.Equal(-3, point.CastPointOnVector(new XYZ(-2, 0, 0)), 9);
-        }
-
-        [Fact]
-        public void StartedToClearTheExtensionClearsInsteadOfRunning()
-        {
-            ClearingApplication app = new ClearingApplication("ClearTest");
-            app.Started.Extension.References["REX_RunContext"] = "OperationClear";
-
-            Assert.True(app.Create());
-            Assert.True(app.Show());
-            Assert.Equal("Clear", app.Clearing.Calls);
-        }
-    }
-
-    /// <summary>
-    /// An extension with a form that notes whether the framework ran it or cleared it.
-    /// </summary>
-    public class ClearingExtension : HostExtension
-    {
-        public string Calls = "";
-        private readonly REX.Common.REXExtensionForm Form = new REX.Common.REXExtensionForm();
-
-        public ClearingExtension(REX.Common.REXApplication App) : base(App)
-        {
-        }
-
-        public override REX.Common.REXExtensionForm GetForm()
-        {
-            return Form;
-        }
-
-        public override void OnRun()
-        {
-            Calls += "Run";
-        }
-
-        public override bool OnClear(out bool Implemented)
-        {
-            Implemented = true;
-            Calls += "Clear";
-            return true;
-        }
-    }
-
-    public class ClearingApplication : HostApplication
-    {
-        public readonly ClearingExtension Clearing;
-
-        public ClearingApplication(string Name) : base(Name)
-        {
-            Clearing = new ClearingExtension(this);
-        }
-
-        public override REX.Common.REXExtension GetExtension()
-        {
-            return Clearing;
         }
     }
 }

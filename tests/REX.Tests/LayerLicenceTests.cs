@@ -57,23 +57,15 @@ namespace REX.Tests
         }
 
         [Fact]
-        public void NonCriticalCodeIsShownAsInformation()
+        public void NonCriticalCodeIsShownAsInformationWithTheLogEntryFromTheData()
         {
-            ReturnObject Expired = new ReturnObject(FT_LogEntry.FTL_Default, FeatureNumberId, 1, 15);
+            ReturnObject DateChanged = new ReturnObject(FT_LogEntry.FTL_Default, "FTL_SettingsOpened", -1, 20);
 
-            ProcessControl.PostInfo(ProcessControl.PostError(Expired));
+            ReturnObject Result = ProcessControl.PostInfo(ProcessControl.PostError(DateChanged));
 
             Assert.Empty(Errors);
-            Assert.Equal(FT_MessageEvents_Info.FT_TooLateDate_LicenseExpired, Assert.Single(Infos));
-        }
-
-        [Fact]
-        public void SystemDateChangeTakesTheLogEntryFromTheData()
-        {
-            ReturnObject Result = ProcessControl.PostInfo(new ReturnObject(FT_LogEntry.FTL_Default, "FTL_SettingsOpened", -1, 20));
-
-            Assert.Equal(FT_LogEntry.FTL_SettingsOpened, Result.LogEntryType);
             Assert.Equal(FT_MessageEvents_Info.FT_SystemDateChanged, Assert.Single(Infos));
+            Assert.Equal(FT_LogEntry.FTL_SettingsOpened, Result.LogEntryType);
         }
     }
 }

@@ -8,7 +8,6 @@ namespace Autodesk.Revit.DB
 {
     public enum DisplayUnit
     {
-        IMPERIAL,
         METRIC
     }
 
@@ -21,7 +20,7 @@ namespace Autodesk.Revit.DB
         public Document(Application application, DisplayUnit displayUnitSystem)
         {
             DisplayUnitSystem = displayUnitSystem;
-            ProjectUnit = new ProjectUnit(displayUnitSystem);
+            ProjectUnit = new ProjectUnit();
             Create = new Creation.Document(this);
             ProjectInformation = new ProjectInfo(this);
             application.Open(this);

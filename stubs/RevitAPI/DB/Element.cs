@@ -58,7 +58,7 @@ namespace Autodesk.Revit.DB
         {
             Parameter parameter;
             if (!namedParameters.TryGetValue(name, out parameter))
-                namedParameters[name] = parameter = new Parameter(new Definition(name));
+                namedParameters[name] = parameter = new Parameter(new Definition());
             return parameter;
         }
 
@@ -66,7 +66,7 @@ namespace Autodesk.Revit.DB
         {
             Parameter parameter;
             if (!builtInParameters.TryGetValue(parameterId, out parameter))
-                builtInParameters[parameterId] = parameter = new Parameter(new Definition(parameterId.ToString()));
+                builtInParameters[parameterId] = parameter = new Parameter(new Definition());
             return parameter;
         }
 

@@ -3,15 +3,6 @@ using System.Collections.Generic;
 
 namespace Autodesk.Revit.DB
 {
-    public enum StorageType
-    {
-        None,
-        Integer,
-        Double,
-        String,
-        ElementId
-    }
-
     public enum ParameterType
     {
         Invalid,
@@ -38,20 +29,17 @@ namespace Autodesk.Revit.DB
 
     public class Definition
     {
-        internal Definition(string name)
+        internal Definition()
         {
-            Name = name;
             ParameterGroup = BuiltInParameterGroup.INVALID;
         }
-
-        public string Name { get; private set; }
 
         public ParameterType ParameterType { get; private set; }
 
         public BuiltInParameterGroup ParameterGroup { get; private set; }
     }
 
-    /// <summary>A parameter's storage type is that of the value last set (None before any).</summary>
+    /// <summary>A parameter keeps the value last set; AsString reads it back when it is text.</summary>
     public class Parameter
     {
         private object value;
@@ -68,32 +56,11 @@ namespace Autodesk.Revit.DB
             get { return false; }
         }
 
-        public StorageType StorageType
-        {
-            get
-            {
-                if (value is int) return StorageType.Integer;
-                if (value is double) return StorageType.Double;
-                if (value is string) return StorageType.String;
-                if (value is ElementId) return StorageType.ElementId;
-                return StorageType.None;
-            }
-        }
-
         public bool Set(double value) { this.value = value; return true; }
         public bool Set(int value) { this.value = value; return true; }
         public bool Set(string value) { this.value = value; return true; }
-        public bool Set(ElementId value) { this.value = value; return true; }
 
-        public double AsDouble() { return value is double ? (double)value : 0; }
-        public int AsInteger() { return value is int ? (int)value : 0; }
         public string AsString() { return value as string; }
-        public ElementId AsElementId() { return value as ElementId; }
-
-        public string AsValueString()
-        {
-            return value is ElementId ? ((ElementId)value).IntegerValue.ToString() : value == null ? null : value.ToString();
-        }
     }
 
     public class ParameterSet : List<Parameter>

@@ -32,21 +32,19 @@ namespace Autodesk.Revit.DB
 
         public double Rounding { get; set; }
 
-        public UnitSymbolType Unitsymbol { get; set; }
+        public UnitSymbolType Unitsymbol { get; }
     }
 
     /// <summary>
-    /// The format of each unit type. A metric project starts in millimetres rounded to 1, an
-    /// imperial one in decimal feet rounded to 0.01; the options returned can be changed.
+    /// The format of each unit type. A (metric) project starts in millimetres rounded to 1; the
+    /// options returned can be changed.
     /// </summary>
     public class ProjectUnit
     {
         private readonly Dictionary<UnitType, FormatOptions> formats = new Dictionary<UnitType, FormatOptions>();
-        private readonly DisplayUnit system;
 
-        internal ProjectUnit(DisplayUnit system)
+        internal ProjectUnit()
         {
-            this.system = system;
         }
 
         public FormatOptions get_FormatOptions(UnitType unitType)
@@ -54,9 +52,7 @@ namespace Autodesk.Revit.DB
             FormatOptions options;
             if (!formats.TryGetValue(unitType, out options))
             {
-                options = system == DisplayUnit.METRIC
-                    ? new FormatOptions { Units = DisplayUnitType.DUT_MILLIMETERS, Rounding = 1 }
-                    : new FormatOptions { Units = DisplayUnitType.DUT_DECIMAL_FEET, Rounding = 0.01 };
+                options = new FormatOptions { Units = DisplayUnitType.DUT_MILLIMETERS, Rounding = 1 };
                 formats.Add(unitType, options);
             }
             return options;

@@ -57,24 +57,6 @@ namespace Xceed.Wpf.DataGrid.Views
       set { this.SetValue( CardTitleForegroundProperty, value ); }
     }
 
-    public DataTemplate CardTitleTemplate
-    {
-      get { return ( DataTemplate )this.GetValue( CardTitleTemplateProperty ); }
-      set { this.SetValue( CardTitleTemplateProperty, value ); }
-    }
-
-    public DataTemplate InsertionCardTitleTemplate
-    {
-      get { return ( DataTemplate )this.GetValue( InsertionCardTitleTemplateProperty ); }
-      set { this.SetValue( InsertionCardTitleTemplateProperty, value ); }
-    }
-
-    public DataTemplate StatCardTitleTemplate
-    {
-      get { return ( DataTemplate )this.GetValue( StatCardTitleTemplateProperty ); }
-      set { this.SetValue( StatCardTitleTemplateProperty, value ); }
-    }
-
     public bool HideEmptyCells
     {
       get { return ( bool )this.GetValue( HideEmptyCellsProperty ); }

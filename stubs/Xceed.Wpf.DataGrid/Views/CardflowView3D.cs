@@ -89,11 +89,6 @@ namespace Xceed.Wpf.DataGrid.Views
     public static readonly DependencyProperty SideCardsZSpacingProperty = DependencyProperty.Register(
       "SideCardsZSpacing", typeof( double ), typeof( CardflowView3D ), new PropertyMetadata( 0d ) );
 
-    public static CardflowView3DSurfaces GetSurfaces( DependencyObject obj )
-    {
-      return ( CardflowView3DSurfaces )obj.GetValue( SurfacesProperty );
-    }
-
     public static void SetSurfaces( DependencyObject obj, CardflowView3DSurfaces value )
     {
       obj.SetValue( SurfacesProperty, value );

@@ -63,11 +63,6 @@ namespace Xceed.Wpf.DataGrid.Views
     public static readonly DependencyProperty VerticalGridLineThicknessProperty = DependencyProperty.Register(
       "VerticalGridLineThickness", typeof( double ), typeof( TableView ), new PropertyMetadata( 1d ) );
 
-    public static bool GetCanScrollHorizontally( DependencyObject obj )
-    {
-      return ( bool )obj.GetValue( CanScrollHorizontallyProperty );
-    }
-
     public static void SetCanScrollHorizontally( DependencyObject obj, bool value )
     {
       obj.SetValue( CanScrollHorizontallyProperty, value );
@@ -85,22 +80,10 @@ namespace Xceed.Wpf.DataGrid.Views
       set { this.SetValue( ColumnStretchMinWidthProperty, value ); }
     }
 
-    public double DetailIndicatorWidth
-    {
-      get { return ( double )this.GetValue( DetailIndicatorWidthProperty ); }
-      set { this.SetValue( DetailIndicatorWidthProperty, value ); }
-    }
-
     public int FixedColumnCount
     {
       get { return ( int )this.GetValue( FixedColumnCountProperty ); }
       set { this.SetValue( FixedColumnCountProperty, value ); }
-    }
-
-    public Pen FixedColumnDropMarkPen
-    {
-      get { return ( Pen )this.GetValue( FixedColumnDropMarkPenProperty ); }
-      set { this.SetValue( FixedColumnDropMarkPenProperty, value ); }
     }
 
     public double FixedColumnSplitterWidth

@@ -110,19 +110,9 @@ namespace Xceed.Wpf.DataGrid.Views
       return ( ChameleonTitleRegionOrientation )obj.GetValue( TitleRegionOrientationProperty );
     }
 
-    public static void SetTitleRegionOrientation( DependencyObject obj, ChameleonTitleRegionOrientation value )
-    {
-      obj.SetValue( TitleRegionOrientationProperty, value );
-    }
-
     public static ChameleonTitleRegionPosition GetTitleRegionPosition( DependencyObject obj )
     {
       return ( ChameleonTitleRegionPosition )obj.GetValue( TitleRegionPositionProperty );
-    }
-
-    public static void SetTitleRegionPosition( DependencyObject obj, ChameleonTitleRegionPosition value )
-    {
-      obj.SetValue( TitleRegionPositionProperty, value );
     }
   }
 
@@ -136,11 +126,6 @@ namespace Xceed.Wpf.DataGrid.Views
     public static ElementalTitleRegionPosition GetTitleRegionPosition( DependencyObject obj )
     {
       return ( ElementalTitleRegionPosition )obj.GetValue( TitleRegionPositionProperty );
-    }
-
-    public static void SetTitleRegionPosition( DependencyObject obj, ElementalTitleRegionPosition value )
-    {
-      obj.SetValue( TitleRegionPositionProperty, value );
     }
   }
 

@@ -86,36 +86,6 @@ namespace Xceed.Wpf.DataGrid.Views
     {
       get { return ( ObservableCollection<DataTemplate> )this.GetValue( FixedFootersProperty ); }
     }
-
-    public DataTemplate AscendingSortGlyph
-    {
-      get { return ( DataTemplate )this.GetValue( AscendingSortGlyphProperty ); }
-      set { this.SetValue( AscendingSortGlyphProperty, value ); }
-    }
-
-    public DataTemplate DescendingSortGlyph
-    {
-      get { return ( DataTemplate )this.GetValue( DescendingSortGlyphProperty ); }
-      set { this.SetValue( DescendingSortGlyphProperty, value ); }
-    }
-
-    public DataTemplate AutoFilterGlyph
-    {
-      get { return ( DataTemplate )this.GetValue( AutoFilterGlyphProperty ); }
-      set { this.SetValue( AutoFilterGlyphProperty, value ); }
-    }
-
-    public DataTemplate CollapseGroupGlyph
-    {
-      get { return ( DataTemplate )this.GetValue( CollapseGroupGlyphProperty ); }
-      set { this.SetValue( CollapseGroupGlyphProperty, value ); }
-    }
-
-    public DataTemplate ExpandGroupGlyph
-    {
-      get { return ( DataTemplate )this.GetValue( ExpandGroupGlyphProperty ); }
-      set { this.SetValue( ExpandGroupGlyphProperty, value ); }
-    }
   }
 
   public abstract class UIViewBase : ViewBase
@@ -154,60 +124,6 @@ namespace Xceed.Wpf.DataGrid.Views
     {
       get { return ( bool )this.GetValue( ShowScrollTipProperty ); }
       set { this.SetValue( ShowScrollTipProperty, value ); }
-    }
-
-    public DataTemplate ScrollTipContentTemplate
-    {
-      get { return ( DataTemplate )this.GetValue( ScrollTipContentTemplateProperty ); }
-      set { this.SetValue( ScrollTipContentTemplateProperty, value ); }
-    }
-
-    public DataTemplateSelector ScrollTipContentTemplateSelector
-    {
-      get { return ( DataTemplateSelector )this.GetValue( ScrollTipContentTemplateSelectorProperty ); }
-      set { this.SetValue( ScrollTipContentTemplateSelectorProperty, value ); }
-    }
-
-    public DataTemplate AutoFilterDropDownGlyph
-    {
-      get { return ( DataTemplate )this.GetValue( AutoFilterDropDownGlyphProperty ); }
-      set { this.SetValue( AutoFilterDropDownGlyphProperty, value ); }
-    }
-
-    public DataTemplate CurrentItemGlyph
-    {
-      get { return ( DataTemplate )this.GetValue( CurrentItemGlyphProperty ); }
-      set { this.SetValue( CurrentItemGlyphProperty, value ); }
-    }
-
-    public DataTemplate EditingRowGlyph
-    {
-      get { return ( DataTemplate )this.GetValue( EditingRowGlyphProperty ); }
-      set { this.SetValue( EditingRowGlyphProperty, value ); }
-    }
-
-    public DataTemplate InsertionRowGlyph
-    {
-      get { return ( DataTemplate )this.GetValue( InsertionRowGlyphProperty ); }
-      set { this.SetValue( InsertionRowGlyphProperty, value ); }
-    }
-
-    public DataTemplate ValidationErrorGlyph
-    {
-      get { return ( DataTemplate )this.GetValue( ValidationErrorGlyphProperty ); }
-      set { this.SetValue( ValidationErrorGlyphProperty, value ); }
-    }
-
-    public Orientation DropMarkOrientation
-    {
-      get { return ( Orientation )this.GetValue( DropMarkOrientationProperty ); }
-      set { this.SetValue( DropMarkOrientationProperty, value ); }
-    }
-
-    public Pen DropMarkPen
-    {
-      get { return ( Pen )this.GetValue( DropMarkPenProperty ); }
-      set { this.SetValue( DropMarkPenProperty, value ); }
     }
   }
 }
