@@ -25,12 +25,12 @@ namespace REX.Common.Win32
 
         public static bool IsWindow(IntPtr hWnd)
         {
-            return hWnd != IntPtr.Zero && Control.FromHandle(hWnd) != null;
+            return ControlOf(hWnd) != null;
         }
 
         public static bool SetForegroundWindow(IntPtr hWnd)
         {
-            Control Ctrl = hWnd != IntPtr.Zero ? Control.FromHandle(hWnd) : null;
+            Control Ctrl = ControlOf(hWnd);
             if (Ctrl == null)
                 return false;
             Form Owner = Ctrl.FindForm();
@@ -41,13 +41,18 @@ namespace REX.Common.Win32
 
         public static bool RedrawWindow(IntPtr hWnd, ref RECT lprcUpdate, IntPtr hrgnUpdate, uint flags)
         {
-            Control Ctrl = hWnd != IntPtr.Zero ? Control.FromHandle(hWnd) : null;
+            Control Ctrl = ControlOf(hWnd);
             if (Ctrl == null)
                 return false;
             Ctrl.Invalidate((flags & RDW_ALLCHILDREN) != 0);
             if ((flags & RDW_UPDATENOW) != 0)
                 Ctrl.Update();
             return true;
+        }
+
+        private static Control ControlOf(IntPtr hWnd)
+        {
+            return hWnd != IntPtr.Zero ? Control.FromHandle(hWnd) : null;
         }
     }
 }

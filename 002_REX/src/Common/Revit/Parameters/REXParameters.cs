@@ -39,12 +39,12 @@ namespace REX.Common.Revit.Parameters
 
         public override bool OnSaveToString(ref string[] Strings, REXSystem.DataOperationType OperationType)
         {
-            return ExtensionRef.System.SaveToStringEx(ref Strings, OperationType, REXExtensionData.DataMode.ModeObject);
+            return OnSaveToString(ref Strings, OperationType, REXExtensionData.DataMode.ModeObject);
         }
 
         public override bool OnLoadFromString(ref string[] Strings, REXSystem.DataOperationType OperationType)
         {
-            return ExtensionRef.System.LoadFromStringEx(ref Strings, OperationType, REXExtensionData.DataMode.ModeObject);
+            return OnLoadFromString(ref Strings, OperationType, REXExtensionData.DataMode.ModeObject);
         }
     }
 
