@@ -1035,6 +1035,7 @@ namespace REX.WoodenConstruction
                     }
                 }
                 st.Commit();
+                this.Data.RoofGeometry.DeletedElements.Clear();
                 v.Execute(progress);
                 progress.Hide();
                 v.ExecutionResults();

@@ -122,6 +122,7 @@ namespace REX.WoodenConstruction
         {
             ridgePositons.ForEach(ridge => ridge.SetFaceAfterDeserialization(roofSystemFaces));
             hipValleyPositons.ForEach(hv => hv.SetFaceAfterDeserialization(roofSystemFaces));
+            roofSurfaces.ForEach(loop => loop.ForEach(edge => edge.SetFaceAfterDeserialization(roofSystemFaces)));
             roofSystemFaces.ForEach(face => face.Griders.ForEach(grider => grider.SetHipValley(hipValleyPositons)));
             foreach (Ridge ridge in ridgePositons)
             {
