@@ -33,6 +33,8 @@ namespace CommonControls.CollectionHelpers
         }
         #endregion
         #region Private
+        private readonly List<INotifyPropertyChanged> _attachedItems = new List<INotifyPropertyChanged>();
+
         /// <summary>
         /// Refreshes only when the changed property is a sort key or a PropertyGroupDescription
         /// key. Other group description types never match, and a change to any other property
@@ -72,8 +74,8 @@ namespace CommonControls.CollectionHelpers
         }
 
         /// <summary>
-        /// Added items are attached and removed items are detached. Other actions change no
-        /// subscriptions.
+        /// Added items are attached and removed items are detached. Replaced items are swapped and
+        /// a reset re-attaches the collection's current items. A move changes no subscriptions.
         /// </summary>
         private void OnPropertyChanged(object o, NotifyCollectionChangedEventArgs x)
         {
@@ -84,6 +86,14 @@ namespace CommonControls.CollectionHelpers
                     break;
                 case NotifyCollectionChangedAction.Remove:
                     RegisterCollectionItems(x.OldItems, true);
+                    break;
+                case NotifyCollectionChangedAction.Replace:
+                    RegisterCollectionItems(x.OldItems, true);
+                    RegisterCollectionItems(x.NewItems, false);
+                    break;
+                case NotifyCollectionChangedAction.Reset:
+                    RegisterCollectionItems(_attachedItems.ToArray(), true);
+                    RegisterCollectionItems((IEnumerable)o, false);
                     break;
             }
         }
@@ -99,10 +109,12 @@ namespace CommonControls.CollectionHelpers
                 if (add)
                 {
                     i.PropertyChanged -= OnGroupsOrSortsChanged;
+                    _attachedItems.Remove(i);
                 }
                 else
                 {
                     i.PropertyChanged += OnGroupsOrSortsChanged;
+                    _attachedItems.Add(i);
                 }
             }
         }
