@@ -30,11 +30,19 @@ namespace CommonControls.IOHelper
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string ToShortPathName(string longName)
         {
-            // The capacity of 256 characters must match the count passed as cchBuffer, so the API
+            // The capacity of the StringBuilder must match the count passed as cchBuffer, so the API
             // never writes past the end of the StringBuilder.
             uint bufferSize = 256;
             System.Text.StringBuilder shortNameBuffer = new System.Text.StringBuilder((int)bufferSize);
-            GetShortPathName(longName, shortNameBuffer, bufferSize);
+            uint result = GetShortPathName(longName, shortNameBuffer, bufferSize);
+            if (result > bufferSize)
+            {
+                bufferSize = result;
+                shortNameBuffer = new System.Text.StringBuilder((int)bufferSize);
+                result = GetShortPathName(longName, shortNameBuffer, bufferSize);
+            }
+            if (result == 0 || result > bufferSize)
+                throw new System.ComponentModel.Win32Exception(Marshal.GetLastWin32Error());
             // The StringBuilder holds only what the API wrote into it, so the returned string
             // depends entirely on that call.
             return shortNameBuffer.ToString();
