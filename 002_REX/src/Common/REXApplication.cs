@@ -340,7 +340,7 @@ namespace REX.Common
 
 				Icon Icon = this.ThisExtension.GetIcon();
 
-				if (Icon != null)
+				if (Icon != null && !Object.ReferenceEquals(this.ThisExtension.GetForm(), null))
 					this.ThisExtension.GetForm().Icon = Icon;
 
 				// Show returns false in Nested mode, so Setup is done here, and the host fetches
