@@ -90,12 +90,14 @@ namespace REX.Tests
             REXExtensionSettings Settings = Write(Control(
                 "<context name=\"Revit\" supported=\"true\" os.disable=\"&gt;= 0.0\"/>" +
                 "<context name=\"Robot\" supported=\"true\" architecture=\"arm\"/>" +
-                "<context name=\"RCad\" supported=\"true\" parameters=\"no\"/>"));
+                "<context name=\"RCad\" supported=\"true\" parameters=\"no\"/>" +
+                "<context name=\"Other\" supported=\"true\" os.disable=\"= " + System.Environment.OSVersion.Version.ToString(2) + "\"/>"));
 
             Assert.True(Settings.LoadContextSettings(Name));
 
             Assert.False(Settings.FindContext("Revit").Supported);
             Assert.False(Settings.FindContext("Robot").Supported);
+            Assert.False(Settings.FindContext("Other").Supported);
             Assert.True(Settings.FindContext("RCad").Supported);
             Assert.False(Settings.FindContext("RCad").Parameters);
             Assert.True(Settings.FindContext("RCad").ReadStatus.Parameters);

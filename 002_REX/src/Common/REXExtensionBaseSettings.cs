@@ -279,18 +279,23 @@ namespace REX.Common
                     if (osOneInfos.Length > 1)
                     {
                         // new Version needs at least major.minor, so "6" throws here. The
-                        // comparisons use System.Version across all four parts.
+                        // running OS version is cut to the parts given in the entry before comparing.
                         osVersion = new Version(osOneInfos[1]);
+                        Version curVersion = Environment.OSVersion.Version;
+                        if (osVersion.Build < 0)
+                            curVersion = new Version(curVersion.Major, curVersion.Minor);
+                        else if (osVersion.Revision < 0 && curVersion.Build >= 0)
+                            curVersion = new Version(curVersion.Major, curVersion.Minor, curVersion.Build);
                         if (osOneInfos.Length > 2)
                             osArchitecture = osOneInfos[2];
   
                         bool isDisable = false;
                         // An operator outside =, <, >, <= and >= never disables anything.
-                        if (osOperator == "=") if (Environment.OSVersion.Version == osVersion) isDisable = true;
-                        if (osOperator == "<") if (Environment.OSVersion.Version < osVersion) isDisable = true;
-                        if (osOperator == ">") if (Environment.OSVersion.Version > osVersion) isDisable = true;
-                        if (osOperator == "<=") if (Environment.OSVersion.Version <= osVersion) isDisable = true;
-                        if (osOperator == ">=") if (Environment.OSVersion.Version >= osVersion) isDisable = true;
+                        if (osOperator == "=") if (curVersion == osVersion) isDisable = true;
+                        if (osOperator == "<") if (curVersion < osVersion) isDisable = true;
+                        if (osOperator == ">") if (curVersion > osVersion) isDisable = true;
+                        if (osOperator == "<=") if (curVersion <= osVersion) isDisable = true;
+                        if (osOperator == ">=") if (curVersion >= osVersion) isDisable = true;
                         if (isDisable)
                         {
                             if (!String.IsNullOrEmpty(osArchitecture))
