@@ -89,6 +89,8 @@ namespace REX.Common
     {
       // This uses the name from OnGetExtensionName rather than Context.Extension.Name, so the
       // folders searched follow the extension's own name.
+      if (ThisExtension == null)
+        return base.LoadSettings();
       return LoadContextSettings(ThisExtension.OnGetExtensionName(REXExtensionNameContext.Name));
     }
     /***************************************************************************************************/
