@@ -14,8 +14,8 @@ namespace REX.Common
         public void Start()
         {
 
-            // Navigate is called on a newly created thread. WB and URL must be assigned before
-            // Start.
+            // Navigate is marshalled to the control's thread from a newly created thread. WB and URL
+            // must be assigned before Start.
             ThreadStart pt = new ThreadStart(StartThread);
             ThreadRef = new Thread(pt);
             ThreadRef.Start();
@@ -25,7 +25,7 @@ namespace REX.Common
         public void StartThread()
         {
 
-            WB.Navigate(URL);
+            WB.Invoke(new MethodInvoker(() => WB.Navigate(URL)));
 
         }
 
