@@ -39,12 +39,11 @@ public abstract class ResultDescription : Exception
     #region Methods
     /// <summary>
     /// Rebuilds ResultCounterFlags with one slot per counted instance and puts the count in slot 0.
-    /// For example, a count of 3 gives {3, 0, 0}. A count of zero gives an empty array, and writing
-    /// slot 0 then throws.
+    /// For example, a count of 3 gives {3, 0, 0}. A count of zero gives a single slot holding 0.
     /// </summary>
     public static int GetObjectResult()
     {
-        ResultCounterFlags = new int[_counter];
+        ResultCounterFlags = new int[Math.Max(_counter, 1)];
         ResultCounterFlags[0] = _counter;
         if (_counter > 1)
             ResultCounterFlags[1] = 0;
