@@ -832,10 +832,10 @@ namespace REX.WoodenConstruction
         /// </summary>
         internal IEnumerable<Grider> MoveGrider(Grider grider, double newPosition, Level referenceLevel)
         {
-            CalculatBeaseGirderPosition(newPosition, referenceLevel);
+            var basePosition = CalculatBeaseGirderPosition(newPosition, referenceLevel);
             Griders.Remove(grider);
             RoofGeometry.DeletedElements.Add(grider.Id);
-            return this.CreateGrider(newPosition, grider.Width.Display, grider.Height.Display, grider.H1.Display);
+            return this.CreateGrider(CalculatDisplayGirderPosition(basePosition), grider.Width.Display, grider.Height.Display, grider.H1.Display);
         }
 
         /// <summary>
@@ -1698,7 +1698,7 @@ namespace REX.WoodenConstruction
                 var node = Find(element);
                 if (node != null)
                 {
-                    double val = 0;
+                    double val = element.CoreLocation;
                     if (!node.Value.NextBeam.Interface.Equals(DistanceToNextBeam(node)))
                     {
                         if (node.Next == null)
@@ -1728,6 +1728,7 @@ namespace REX.WoodenConstruction
                     {
                         element.CoreLocation = val;
                         element.Move(points[0], points[1]);
+                        UpdateData(node);
                     }
                 }
             }
