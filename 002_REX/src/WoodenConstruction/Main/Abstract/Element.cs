@@ -65,7 +65,8 @@ namespace REX.WoodenConstruction.Main.Abstract
             set
             {
                 elementState = value;
-                OnPropertyChanged("MyState");
+                OnPropertyChanged("ElementState");
+                OnPropertyChanged("ElementStateDisplay");
             }
         }
 
