@@ -384,7 +384,7 @@ namespace REX.WoodenConstruction.Main.ConcreteElements
         /// </summary>
         internal double PointDistance(XYZ point)
         {
-            XYZ localDirection = Direction.Normalize();
+            XYZ localDirection = Direction.SetZ(0).Normalize();
             double localValue = localDirection.X * Start.Y - localDirection.Y * Start.X;
 
             double value = Math.Abs(localDirection.Y * point.X - localDirection.X * point.Y + localValue);
