@@ -24,7 +24,8 @@ namespace Autodesk.Revit.DB
         SECTION_NAME,
         STRUCTURAL_BEAM_END0_ELEVATION,
         STRUCTURAL_ELEVATION_AT_BOTTOM,
-        YZ_JUSTIFICATION
+        YZ_JUSTIFICATION,
+        STRUCTURAL_ANALYTICAL_MODEL
     }
 
     public class Definition

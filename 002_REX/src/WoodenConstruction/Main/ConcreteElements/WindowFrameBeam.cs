@@ -163,7 +163,7 @@ namespace REX.WoodenConstruction.Main.ConcreteElements
             {
                 shortLabel.Set(this.ShortLabel);
             }
-            var isstruct = instance.get_Parameter(BuiltInParameter.STRUCTURAL_BEAM_END0_ELEVATION);
+            var isstruct = instance.get_Parameter(BuiltInParameter.STRUCTURAL_ANALYTICAL_MODEL);
             if (isstruct != null && !isstruct.IsReadOnly)
             {
                 isstruct.Set(0);
