@@ -107,7 +107,14 @@ namespace REX.WoodenConstruction.Main.ExtensionImplementation
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + x.GetHashCode();
+                hash = hash * 31 + y.GetHashCode();
+                hash = hash * 31 + z.GetHashCode();
+                return hash;
+            }
         }
 
         #endregion Methods
