@@ -43,9 +43,10 @@ namespace REX.WoodenConstruction {
             EdgePosition toPut;
             int i = 0;
             // Chains the loop so each edge is followed by the edge IsNext reports for it. The
-            // match is moved to position i+1 and the scan continues from there, and i advances
-            // only when a match is found.
+            // match is moved to position i+1 and the scan continues from there. If no later edge
+            // matches, i still advances so the scan moves on.
             while (i < length - 1) {
+                int before = i;
                 for (int j = i + 1; j < length; j++) {
                     if (this[i].IsNext(this[j])) {
                         toPut = this[j];
@@ -55,6 +56,8 @@ namespace REX.WoodenConstruction {
                         break;
                     }
                 }
+                if (i == before)
+                    i++;
             }
         }
 
