@@ -650,15 +650,15 @@ namespace REX.WoodenConstruction.Resources.Dialogs
 				{
 						// Width edits reach collars immediately; rafter pairs receive the width
 						// only when a collar is added.
-						if(!string.IsNullOrEmpty(this.numericWidth.Text) && SelectedElements.Count > 0 && SelectedElements[0] is Collar)
+						double width;
+						if(!string.IsNullOrEmpty(this.numericWidth.Text) && double.TryParse(this.numericWidth.Text, out width) && SelectedElements.Count > 0 && SelectedElements[0] is Collar)
 						{
-								double width = Double.Parse(this.numericWidth.Text);
 								SelectedElements.ToList().ForEach(element => element.WidthDisplay = width);
 						}
 
-						if(this.numericWidth.Text != "")
+						double w;
+						if(this.numericWidth.Text != "" && double.TryParse(this.numericWidth.Text, out w))
 						{
-								double w = Double.Parse(this.numericWidth.Text);
 
 								if(this.SelectedElements.Count > 0)
 								{
@@ -785,6 +785,9 @@ namespace REX.WoodenConstruction.Resources.Dialogs
 						}
 						catch
 						{
+								numericPosition.PaintAsInvalid();
+								btAddCollar.IsEnabled = false;
+								return false;
 						}
 						return true;
 				}
