@@ -792,9 +792,9 @@ namespace REX.WoodenConstruction.Resources.Dialogs
         /// </param>
         private void numericHeight_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (numericHeight.Text != string.Empty)
+            double height;
+            if (numericHeight.Text != string.Empty && double.TryParse(this.numericHeight.Text, out height))
             {
-                double height = double.Parse(this.numericHeight.Text);
                 this.SelectedElements.ToList().ForEach(element => element.HeightDisplay = height);
                 DefaultValuesManager.Instance.GriderTab.Height = RexValue.ConvertLengthDisplayToBaseValue(height);
 
