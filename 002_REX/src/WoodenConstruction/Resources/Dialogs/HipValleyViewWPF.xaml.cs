@@ -144,9 +144,9 @@ namespace REX.WoodenConstruction.Resources.Dialogs
 
     private void numericWidth_TextChanged(object sender, TextChangedEventArgs e)
     {
-      if (numericWidth.Text != string.Empty)
+      double width;
+      if (numericWidth.Text != string.Empty && double.TryParse(numericWidth.Text, out width))
       {
-        double width = double.Parse(numericWidth.Text);
         SelectedElements.ToList().ForEach(element => element.Width.Display = width);
 
         // The default width is stored in base units, taken from the first selected element.
@@ -322,9 +322,9 @@ namespace REX.WoodenConstruction.Resources.Dialogs
 
     private void numericHeight_TextChanged(object sender, TextChangedEventArgs e)
     {
-      if (numericHeight.Text != "")
+      double height;
+      if (numericHeight.Text != "" && double.TryParse(numericHeight.Text, out height))
       {
-        double height = double.Parse(numericHeight.Text);
         SelectedElements.ToList().ForEach(element => element.Height.Display = height);
 
         if (SelectedElements.Count > 0) DefaultValuesManager.Instance.HipValleyTab.Height = ((SelectedElements[0] as HipValley).Height.Base);
