@@ -941,13 +941,18 @@ namespace REX.WoodenConstruction.Resources.Dialogs
 
             viewer.Zoom();
             viewer.UnZoom();
+            // The faces may hold new rafters now, so the selected rafters are emptied first, as a
+            // plain click does. Each face is then taken out and put back, so its rafters and
+            // highlight are rebuilt while every face stays selected.
+            while (SelectedElements.Count > 0)
+            {
+                SelectedElements.RemoveAt(0);
+            }
             this.selectedFaces.ToList().ForEach(
                 face =>
                 {
-                    // Each face is passed through the same handler as a click, so the Ctrl state
-                    // at this moment decides whether the faces are toggled or each one replaces
-                    // the selection.
-                    Storehouse.Instance.Events.OnElementSelectionChanged(face.Visual.Where(vis => viewer.canvasMain.Children.Contains(vis)).ToList()[0]);
+                    this.selectedFaces.Remove(face);
+                    this.selectedFaces.Add(face);
                 });
 
         }
