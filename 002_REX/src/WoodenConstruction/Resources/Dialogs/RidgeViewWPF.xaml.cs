@@ -447,9 +447,11 @@ namespace REX.WoodenConstruction.Resources.Dialogs {
         private string prec = "F3";
         private void numericHeight_TextChanged(object sender, TextChangedEventArgs e) {
             if (numericHeight.Text != "") {
-                // The empty string is skipped, so a blanked box writes nothing. double.Parse uses
-                // the current culture and throws on any other text that is not a number.
-                var height = double.Parse(numericHeight.Text);
+                // The empty string is skipped, so a blanked box writes nothing. double.TryParse uses
+                // the current culture, and any other text that is not a number is ignored.
+                double height;
+                if (!double.TryParse(numericHeight.Text, out height))
+                    return;
                 SelectedElements.ToList().ForEach(element => element.Height.Display = height);
                 if (SelectedElements.Count > 0)
                     DefaultValuesManager.Instance.RidgeTab.Height = SelectedElements[0].Height.Base;
