@@ -117,7 +117,8 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers.ElementViewer
             if (shape is Polygon)
             {
                 List<Point> points = (shape as Polygon).Points.ToList();
-                points.ForEach(p => new Point(p.X + xOffset, p.Y + yOffset));
+                (shape as Polygon).Points = new PointCollection(points.Select(p => new Point(p.X + xOffset, p.Y + yOffset)));
+                return;
             }
             throw new NotImplementedException();
         }
