@@ -38,7 +38,7 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers.ElementViewer
 		}
 
 		public static RotateTransform AddRotateTransform(System.Windows.FrameworkElement targetElement, bool addToRenderTransform, double angle) {
-			return AddRotateTransform(targetElement, addToRenderTransform, angle, 0.5, 0.5);
+			return AddRotateTransform(targetElement, addToRenderTransform, angle, targetElement.ActualWidth * 0.5, targetElement.ActualHeight * 0.5);
 		}
 
 		public static ScaleTransform AddScaleTransform(System.Windows.FrameworkElement targetElement, bool addToRenderTransform, double xScale, double yScale, double xCenter, double yCenter) {
