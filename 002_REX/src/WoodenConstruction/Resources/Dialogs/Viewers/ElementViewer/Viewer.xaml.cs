@@ -424,6 +424,9 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers.ElementViewer
                 // A press without any mouse movement ends the drag without calling MoveRafter.
                 if (!this.currentlyBeingMovedShape.HasMoved)
                 {
+                    this.canvasMain.Children.Remove(this.currentlyBeingMovedShape.Phantom);
+                    this.characteristicPoints.ToList().ForEach(ell => this.canvasMain.Children.Remove(ell));
+                    this.characteristicPoints.Clear();
                     this.currentlyBeingMovedShape = null;
                     return;
                 }
