@@ -200,6 +200,9 @@ namespace Xceed.Utils.Wpf
     /// </summary>
     private string ExtractHelpSummary( ref string errorLog, string memberName )
     {
+      if( m_XMLDocumentation == null )
+        return string.Empty;
+
       var elements = from topic in m_XMLDocumentation.Elements( "c" )
                      where ( string )topic.Attribute( "eid" ) == memberName &&
                             ( string )topic.Attribute( "tid" ) == "##SUMMARY"
