@@ -1611,7 +1611,7 @@ namespace Xceed.Wpf.DataGrid.VisualStudio.Design
 
         if( !m_cacheActivated || !this.GetCacheValue( "InsertionRowLocation", ref value ) )
         {
-          if( !this.GetInitialViewValue( "InsertionRowLocation", ref value ) )
+          if( !m_cacheActivated || !this.GetInitialViewValue( "InsertionRowLocation", ref value ) )
           {
             value = m_viewManager.GetInsertionRowLocation();
           }
@@ -2136,13 +2136,14 @@ namespace Xceed.Wpf.DataGrid.VisualStudio.Design
 
         return null;
       }
-      // Setting null over null does nothing. Otherwise, thicknesses within the DoubleUtil.AreClose
-      // tolerance count as equal, so tiny rounding differences do not store a new pen.
+      // A pen has no null thickness, so setting null does nothing. Otherwise, thicknesses within
+      // the DoubleUtil.AreClose tolerance count as equal, so tiny rounding differences do not
+      // store a new pen.
       set
       {
         double? oldValue = this.SeparatorLinePenThickness;
 
-        if( ( oldValue == null ) && ( value == null ) )
+        if( value == null )
           return;
 
         if( ( ( oldValue == null ) && ( value != null ) ) || ( oldValue != null ) && ( value == null ) || !DoubleUtil.AreClose( oldValue.Value, value.Value ) )
