@@ -87,6 +87,9 @@ namespace Xceed.Wpf.DataGrid.VisualStudio.Design
 
       m_childDataGrid = newContent as DataGridControl;
 
+      if( m_childDataGrid == null )
+        return;
+
       // Locations set before the grid arrived are applied now. None is skipped because there would
       // be nothing to add.
       GridLocation gridLocation = ( GridLocation )this.GetValue( DataGridMarshallerControl.GroupByControlLocationProperty );
