@@ -100,13 +100,13 @@ namespace Xceed.Wpf.DataGrid.VisualStudio.Design
       if(     selectedModelItem != null
           && selectedModelItem.ItemType == typeof( DataGridControl ) )
       {
-        ISelectedModelItemChanged selectedModelItemChanged = m_currentDesignerView.Context.Services.GetRequiredService<ISelectedModelItemChanged>();
+        ISelectedModelItemChanged selectedModelItemChanged = this.Context.Services.GetRequiredService<ISelectedModelItemChanged>();
         selectedModelItemChanged.InvokeSelectedModelItemChanged( new SelectedModelItemChangedEventArgs( selectedModelItem ) );
         m_selectedDataGridModelItem = selectedModelItem;
       }
       else if( m_selectedDataGridModelItem != null )
       {
-        ISelectedModelItemChanged selectedModelItemChanged = m_currentDesignerView.Context.Services.GetRequiredService<ISelectedModelItemChanged>();
+        ISelectedModelItemChanged selectedModelItemChanged = this.Context.Services.GetRequiredService<ISelectedModelItemChanged>();
         // selectedModelItem is null or not a grid here, so no surface matches and all of them dim.
         selectedModelItemChanged.InvokeSelectedModelItemChanged( new SelectedModelItemChangedEventArgs( selectedModelItem ) );
         m_selectedDataGridModelItem = null;
