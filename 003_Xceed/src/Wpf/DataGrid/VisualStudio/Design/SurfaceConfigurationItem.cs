@@ -455,12 +455,13 @@ namespace Xceed.Wpf.DataGrid.VisualStudio.Design
     {
       Type themeType = m_data.GetValidThemeType();
 
+      ModelItem surfaceConfigurationMI = m_surfaceConfigurationMI;
+
       if( themeType == ViewManager.DefaultThemeType )
       {
-        // Once cleared here the field is never set again, so after the default theme has been
-        // seen, later theme changes also take the defaults branch and no longer read the model
-        // item.
-        m_surfaceConfigurationMI = null;
+        // The default theme takes the defaults branch. The field keeps the model item, so later
+        // theme changes read it again.
+        surfaceConfigurationMI = null;
       }
 
       // Stored fields are written directly, not through the setters, and the dirty flags are
@@ -471,7 +472,7 @@ namespace Xceed.Wpf.DataGrid.VisualStudio.Design
       m_titleRegionPosition = null;
       m_titleRegionPositionDirty = false;
 
-      if( m_surfaceConfigurationMI == null )
+      if( surfaceConfigurationMI == null )
       {
         if( typeof( ElementalBlackTheme ).IsAssignableFrom( themeType ) || ( themeType == ViewManager.DefaultThemeType) )
         {
@@ -495,7 +496,7 @@ namespace Xceed.Wpf.DataGrid.VisualStudio.Design
       }
       else
       {
-        DependencyObject surfaceConfigurationDO = m_surfaceConfigurationMI.GetCurrentValue() as DependencyObject;
+        DependencyObject surfaceConfigurationDO = surfaceConfigurationMI.GetCurrentValue() as DependencyObject;
         // If the item's current value is not a DependencyObject, position and orientation both
         // stay null.
         if( surfaceConfigurationDO != null )
