@@ -636,7 +636,7 @@ namespace Xceed.Wpf.DataGrid.VisualStudio.Design
 
       if( createIfNeeded )
       {
-        if( viewMI == null )
+        if( ( viewMI == null ) || this.IsViewInAttributeSyntax() )
         {
           viewMI = this.GetViewModelItem( true ); //We need the viewMI in any of those circumstances.
         }
