@@ -720,14 +720,14 @@ namespace REX.WoodenConstruction.Resources.Dialogs
         /// <param name="e">Argumenty zdarzenia</param>
         private void numericWidth_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
         {
-            if (this.numericWidth.Text != "")
+            // double.TryParse uses the current culture, the same one ToString(prec) uses when the
+            // box is filled. Text that is no number yet is skipped.
+            double width;
+            if (this.numericWidth.Text != "" && double.TryParse(this.numericWidth.Text, out width))
             {
                 // Keeps dataGridRafters_TargetUpdated from calling RefreshTextBoxes while values
                 // are pushed row by row, which would rewrite this box mid-loop.
                 this.updating = true;
-                // double.Parse uses the current culture, the same one ToString(prec) uses when the
-                // box is filled.
-                var width = double.Parse(this.numericWidth.Text);
                 SelectedElements.ToList().ForEach(element =>
                     {
                         element.WidthDisplay = width;
@@ -766,10 +766,10 @@ namespace REX.WoodenConstruction.Resources.Dialogs
         /// <param name="e">Argumenty zdarzenia</param>
         private void numericHeight_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
         {
-            if (this.numericHeight.Text != "")
+            double height;
+            if (this.numericHeight.Text != "" && double.TryParse(this.numericHeight.Text, out height))
             {
                 this.updating = true;
-                var height = double.Parse(this.numericHeight.Text);
 
                 var list = this.SelectedElements.ToList();
                 list.ForEach(element =>

@@ -336,9 +336,9 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers
 
         private void numericHeight_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (((System.Windows.Controls.TextBox)this.numericHeight).Text != "")
+            double newValue;
+            if (((System.Windows.Controls.TextBox)this.numericHeight).Text != "" && Double.TryParse(((System.Windows.Controls.TextBox)this.numericHeight).Text, out newValue))
             {
-                double newValue = Double.Parse(((System.Windows.Controls.TextBox)this.numericHeight).Text);
                 SelectedElements.ToList().ForEach(element => element.HeightDisplay = newValue);
                 DefaultValuesManager.Instance.OpeningTab.Height = Main.RexValue.ConvertLengthDisplayToBaseValue(newValue);
                 if (!_isNormUpdated)
