@@ -77,7 +77,7 @@ namespace CommonControls.CollectionHelpers
         /// Added items are attached and removed items are detached. Replaced items are swapped and
         /// a reset re-attaches the collection's current items. A move changes no subscriptions.
         /// </summary>
-        private void OnPropertyChanged(object o, NotifyCollectionChangedEventArgs x)
+        private void OnSourceCollectionChanged(object o, NotifyCollectionChangedEventArgs x)
         {
             switch (x.Action)
             {
@@ -102,11 +102,11 @@ namespace CommonControls.CollectionHelpers
         /// A true flag removes the item's PropertyChanged handler and false adds it. Items that
         /// don't implement INotifyPropertyChanged are skipped.
         /// </summary>
-        private void RegisterCollectionItem(object o, bool add)
+        private void RegisterCollectionItem(object o, bool remove)
         {
             if (o is INotifyPropertyChanged i)
             {
-                if (add)
+                if (remove)
                 {
                     i.PropertyChanged -= OnGroupsOrSortsChanged;
                     _attachedItems.Remove(i);
@@ -119,11 +119,11 @@ namespace CommonControls.CollectionHelpers
             }
         }
 
-        private void RegisterCollectionItems(IEnumerable o, bool add)
+        private void RegisterCollectionItems(IEnumerable o, bool remove)
         {
             foreach (var q in o)
             {
-                RegisterCollectionItem(q, add);
+                RegisterCollectionItem(q, remove);
             }
         }
 
@@ -131,20 +131,20 @@ namespace CommonControls.CollectionHelpers
         /// A true flag detaches this view from the collection and its items and false attaches it.
         /// The source must be IEnumerable, or the cast below throws.
         /// </summary>
-        private void HandleSource(object o, bool add)
+        private void HandleSource(object o, bool remove)
         {
             if (o is INotifyCollectionChanged i)
             {
-                if (add)
+                if (remove)
                 {
-                    i.CollectionChanged -= OnPropertyChanged;
+                    i.CollectionChanged -= OnSourceCollectionChanged;
                 }
                 else
                 {
-                    i.CollectionChanged += OnPropertyChanged;
+                    i.CollectionChanged += OnSourceCollectionChanged;
                 }
             }
-            RegisterCollectionItems((IEnumerable)o, add);
+            RegisterCollectionItems((IEnumerable)o, remove);
         }
 
         #endregion
