@@ -93,7 +93,7 @@ namespace CommonControls
                 {
                     return;
                 }
-                this.HitColumnPropertyName = (string)grid.Columns[info.ColumnIndex].DataPropertyName;
+                this.HitColumnPropertyName = grid.Columns[info.ColumnIndex].DataPropertyName;
                 // The mouse position is relative to the hosted grid, yet it is converted from this
                 // control's origin, which works only while the host fills the control from its
                 // top-left corner.

@@ -88,11 +88,11 @@ namespace CommonControls.Configuration {
     void TryLoadFromFile(string filter =null) {
       try {
 
-        string configPath = (string)GetConfPath();
+        string configPath = GetConfPath();
 
         ExeConfigurationFileMap configFile = new ExeConfigurationFileMap();
         configFile.ExeConfigFilename = configPath;
-        Configuration configuration = (Configuration)ConfigurationManager.OpenMappedExeConfiguration(configFile, ConfigurationUserLevel.None);
+        Configuration configuration = ConfigurationManager.OpenMappedExeConfiguration(configFile, ConfigurationUserLevel.None);
 
         // Get all public properties
         PropertyInfo[] displayProps = this.GetType().GetProperties();
@@ -112,7 +112,7 @@ namespace CommonControls.Configuration {
 
               if (configuration != null && configuration.AppSettings != null && configuration.AppSettings.Settings != null && configuration.AppSettings.Settings[p.Name] != null) {
 
-                string val = (string)configuration.AppSettings.Settings[p.Name].Value;
+                string val = configuration.AppSettings.Settings[p.Name].Value;
 
                 // Check of value is not null
                 if (val != null) {
@@ -144,8 +144,7 @@ namespace CommonControls.Configuration {
                 // Go over the attributes
                 foreach (Attribute atr in attrs) {
                   if (atr is DefaultValueAttribute) {
-                    object objVal = null;
-                    objVal = (((DefaultValueAttribute)atr)).Value; // Set value by attribute
+                    object objVal = ((DefaultValueAttribute)atr).Value; // Set value by attribute
                     try {
                       p.SetValue(this, objVal, null);
                     }
@@ -197,7 +196,7 @@ namespace CommonControls.Configuration {
     [MethodImpl(MethodImplOptions.NoInlining)]
     void TrySaveToFile(string filter = null) {
       try {
-        string configPath = (string)GetConfPath();
+        string configPath = GetConfPath();
         string directory = Path.GetDirectoryName(configPath);
         if (!Directory.Exists(directory)) {
           Directory.CreateDirectory(directory);
@@ -208,7 +207,7 @@ namespace CommonControls.Configuration {
 
         ExeConfigurationFileMap configFile = new ExeConfigurationFileMap();
         configFile.ExeConfigFilename = configPath;
-        Configuration configuration = (Configuration)ConfigurationManager.OpenMappedExeConfiguration(configFile, ConfigurationUserLevel.None);
+        Configuration configuration = ConfigurationManager.OpenMappedExeConfiguration(configFile, ConfigurationUserLevel.None);
 
         PropertyInfo[] displayProps = this.GetType().GetProperties();
 
@@ -230,9 +229,8 @@ namespace CommonControls.Configuration {
                   configuration.AppSettings.Settings.Remove(p.Name);
                 }
 
-                object val = null;
                 // Check if a property value exist, ignore default values that cannot be written to the configuration file
-                val = p.GetValue(this, null);
+                object val = p.GetValue(this, null);
                 if (val != null) {
                   configuration.AppSettings.Settings.Add(p.Name, val.ToString());
                 }

@@ -26,8 +26,7 @@ namespace CommonControls.ScriptEngine
         {
             try
             {
-                object newobj = new object();
-                Evaluate(newobj, snippet);
+                Evaluate(new object(), snippet);
             }
             catch (Exception ex)
             {
