@@ -12,8 +12,8 @@ namespace Xceed.Utils.Math
         return true;
       }
 
-      double num = value1 - value2;
-      return ( ( num < 1.53E-06 ) && ( num > -1.53E-06 ) );
+      double difference = value1 - value2;
+      return ( ( difference < 1.53E-06 ) && ( difference > -1.53E-06 ) );
     }
   }
 }

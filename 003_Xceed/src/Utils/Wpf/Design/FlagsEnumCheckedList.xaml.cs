@@ -89,13 +89,13 @@ namespace Xceed.Utils.Wpf.Design
         {
           ObservableCollection<EnumItem> items = new ObservableCollection<EnumItem>();
 
-          foreach( object name in Enum.GetValues( currentControl.m_enumType ) )
+          foreach( object enumValue in Enum.GetValues( currentControl.m_enumType ) )
           {
             //Only add item once 
             bool alreadyExist = false;
             foreach( EnumItem item in items )
             {
-              if( item.Value.Equals( name ) )
+              if( item.Value.Equals( enumValue ) )
               {
                 alreadyExist = true;
               }
@@ -103,8 +103,8 @@ namespace Xceed.Utils.Wpf.Design
             }
             // Members with value zero are skipped, because (x & 0) == 0 would always show them as
             // set. Aliases that share a value are listed once.
-            if( !alreadyExist && ( int )name != 0 )
-              items.Add( new EnumItem( name.ToString(), ( int )e.NewValue, name ) );
+            if( !alreadyExist && ( int )enumValue != 0 )
+              items.Add( new EnumItem( enumValue.ToString(), ( int )e.NewValue, enumValue ) );
           }
 
           currentControl.itemsControl1.ItemsSource = items;

@@ -290,7 +290,7 @@ namespace Xceed.Wpf.DataGrid.VisualStudio.Design
          // Starts with all four surfaces and strikes off each one an existing configuration
          // claims; the rest get blank items. E.g. one entry covering Left and Center leaves Right
          // and Back as blanks.
-         var existingSurfaces = new List<CardflowView3DSurfaces>( s_completeSurfaceList );
+         var unclaimedSurfaces = new List<CardflowView3DSurfaces>( s_completeSurfaceList );
 
          m_surfaceConfigurationItems = new BindingList<SurfaceConfigurationItem>();
 
@@ -320,22 +320,22 @@ namespace Xceed.Wpf.DataGrid.VisualStudio.Design
                         {
                            // Remove is a no-op when the surface was already claimed by an earlier
                            // entry.
-                           existingSurfaces.Remove( CardflowView3DSurfaces.Left );
+                           unclaimedSurfaces.Remove( CardflowView3DSurfaces.Left );
                         }
 
                         if( surfaceConfigurationItem_Temp.IsCenterSurface )
                         {
-                           existingSurfaces.Remove( CardflowView3DSurfaces.Center );
+                           unclaimedSurfaces.Remove( CardflowView3DSurfaces.Center );
                         }
 
                         if( surfaceConfigurationItem_Temp.IsRightSurface )
                         {
-                           existingSurfaces.Remove( CardflowView3DSurfaces.Right );
+                           unclaimedSurfaces.Remove( CardflowView3DSurfaces.Right );
                         }
 
                         if( surfaceConfigurationItem_Temp.IsBackSurface )
                         {
-                           existingSurfaces.Remove( CardflowView3DSurfaces.Back );
+                           unclaimedSurfaces.Remove( CardflowView3DSurfaces.Back );
                         }
 
                         m_surfaceConfigurationItems.Add( surfaceConfigurationItem_Temp );
@@ -346,7 +346,7 @@ namespace Xceed.Wpf.DataGrid.VisualStudio.Design
          }
 
          // Blank items follow the existing ones, so theme entries keep their indexes when saved.
-         this.CreateBlankSurfaceConfigurations( existingSurfaces );
+         this.CreateBlankSurfaceConfigurations( unclaimedSurfaces );
       }
 
       private void CreateBlankSurfaceConfigurations( List<CardflowView3DSurfaces> surfaces )

@@ -344,20 +344,20 @@ namespace Xceed.Wpf.DataGrid.VisualStudio.Design
         // copy. Such a view has no header or footer items anyway, since IsViewInAttributeSyntax
         // requires every collection to be empty.
         var oldViewMI = this.GetViewModelItem( false );
-        var oldHeaderFooterItems = new List<ModelItem>();
+        var oldFixedHeadersItems = new List<ModelItem>();
         var oldHeadersItems = new List<ModelItem>();
         var oldFootersItems = new List<ModelItem>();
-        var oldFooterHeaderItems = new List<ModelItem>();
+        var oldFixedFootersItems = new List<ModelItem>();
         var oldColumnManagerRowLocation = GridLocation.None;
         var oldGroupByControlLocation = GridLocation.None;
         int oldColumnManagerRowIndex = -1;
         int oldGroupByControlIndex = -1;
         if( oldViewMI != null )
         {
-          oldHeaderFooterItems.AddRange( oldViewMI.Properties[ ViewBase.FixedHeadersProperty ].Collection );
+          oldFixedHeadersItems.AddRange( oldViewMI.Properties[ ViewBase.FixedHeadersProperty ].Collection );
           oldHeadersItems.AddRange( oldViewMI.Properties[ ViewBase.HeadersProperty ].Collection );
           oldFootersItems.AddRange( oldViewMI.Properties[ ViewBase.FootersProperty ].Collection );
-          oldFooterHeaderItems.AddRange( oldViewMI.Properties[ ViewBase.FixedFootersProperty ].Collection );
+          oldFixedFootersItems.AddRange( oldViewMI.Properties[ ViewBase.FixedFootersProperty ].Collection );
           // Positions of the column manager row and group-by control are gathered only when the
           // old view explicitly turned default headers and footers off. Otherwise the indexes stay
           // -1 and the locations None, so the copy loops skip nothing and no standard element is
@@ -381,12 +381,12 @@ namespace Xceed.Wpf.DataGrid.VisualStudio.Design
         // Each loop copies the old items in order, except the slot holding the old column manager
         // row or group-by control. That slot is rebuilt below in the form the new view type
         // expects. An index of -1 never matches, so nothing is skipped when an element was absent.
-        for( var i = 0; i < oldHeaderFooterItems.Count; i++ )
+        for( var i = 0; i < oldFixedHeadersItems.Count; i++ )
         {
           if( ( ( oldColumnManagerRowIndex != i ) || ( oldColumnManagerRowLocation != GridLocation.FixedHeaders ) ) &&
               ( ( oldGroupByControlIndex != i ) || ( oldGroupByControlLocation != GridLocation.FixedHeaders ) ) )
           {
-            viewMI.Properties[ ViewBase.FixedHeadersProperty ].Collection.Add( oldHeaderFooterItems[ i ] );
+            viewMI.Properties[ ViewBase.FixedHeadersProperty ].Collection.Add( oldFixedHeadersItems[ i ] );
           }
         }
         for( var i = 0; i < oldHeadersItems.Count; i++ )
@@ -405,12 +405,12 @@ namespace Xceed.Wpf.DataGrid.VisualStudio.Design
             viewMI.Properties[ ViewBase.FootersProperty ].Collection.Add( oldFootersItems[ i ] );
           }
         }
-        for( var i = 0; i < oldFooterHeaderItems.Count; i++ )
+        for( var i = 0; i < oldFixedFootersItems.Count; i++ )
         {
           if( ( ( oldColumnManagerRowIndex != i ) || ( oldColumnManagerRowLocation != GridLocation.FixedFooters ) ) &&
               ( ( oldGroupByControlIndex != i ) || ( oldGroupByControlLocation != GridLocation.FixedFooters ) ) )
           {
-            viewMI.Properties[ ViewBase.FixedFootersProperty ].Collection.Add( oldFooterHeaderItems[ i ] );
+            viewMI.Properties[ ViewBase.FixedFootersProperty ].Collection.Add( oldFixedFootersItems[ i ] );
           }
         }
 
@@ -1155,26 +1155,26 @@ namespace Xceed.Wpf.DataGrid.VisualStudio.Design
 
       if( typeof( Xceed.Wpf.DataGrid.Views.CardView ).IsAssignableFrom( viewMI.ItemType ) )
       {
-        var dockPanel = default( ModelItem );
+        var foundDataTemplateMI = default( ModelItem );
         var containsGroupByControl = false;
         var containsColumnManagerRow = false;
         //Looking for the DataTemplate holding the dockpanel containing both elements.
-        if( !ViewManager.GetCardViewDualHeader( viewMI.Properties[ ViewBase.FixedHeadersProperty ], out dockPanel, out containsGroupByControl, out containsColumnManagerRow ) || !containsColumnManagerRow )
+        if( !ViewManager.GetCardViewDualHeader( viewMI.Properties[ ViewBase.FixedHeadersProperty ], out foundDataTemplateMI, out containsGroupByControl, out containsColumnManagerRow ) || !containsColumnManagerRow )
         {
-          if( !ViewManager.GetCardViewDualHeader( viewMI.Properties[ ViewBase.HeadersProperty ], out dockPanel, out containsGroupByControl, out containsColumnManagerRow ) || !containsColumnManagerRow )
+          if( !ViewManager.GetCardViewDualHeader( viewMI.Properties[ ViewBase.HeadersProperty ], out foundDataTemplateMI, out containsGroupByControl, out containsColumnManagerRow ) || !containsColumnManagerRow )
           {
-            if( !ViewManager.GetCardViewDualHeader( viewMI.Properties[ ViewBase.FootersProperty ], out dockPanel, out containsGroupByControl, out containsColumnManagerRow ) || !containsColumnManagerRow )
+            if( !ViewManager.GetCardViewDualHeader( viewMI.Properties[ ViewBase.FootersProperty ], out foundDataTemplateMI, out containsGroupByControl, out containsColumnManagerRow ) || !containsColumnManagerRow )
             {
-              ViewManager.GetCardViewDualHeader( viewMI.Properties[ ViewBase.FixedFootersProperty ], out dockPanel, out containsGroupByControl, out containsColumnManagerRow );
+              ViewManager.GetCardViewDualHeader( viewMI.Properties[ ViewBase.FixedFootersProperty ], out foundDataTemplateMI, out containsGroupByControl, out containsColumnManagerRow );
             }
           }
         }
         // Still false when no collection holds a dual header with a row, so null is returned.
         if( containsColumnManagerRow )
         {
-          // dockPanel holds the found DataTemplate here. Its content is the DockPanel, whose
-          // content collection is its Children.
-          foreach( var child in dockPanel.Content.Value.Content.Collection )
+          // The found DataTemplate's content is the DockPanel, whose content collection is its
+          // Children.
+          foreach( var child in foundDataTemplateMI.Content.Value.Content.Collection )
           {
             if( ( typeof( Border ).IsAssignableFrom( child.ItemType ) ) && ( child.Content.Value != null ) &&
                 ( typeof( ColumnManagerRow ).IsAssignableFrom( child.Content.Value.ItemType ) ) )
@@ -1201,23 +1201,23 @@ namespace Xceed.Wpf.DataGrid.VisualStudio.Design
 
       if( typeof( Xceed.Wpf.DataGrid.Views.CardView ).IsAssignableFrom( viewMI.ItemType ) )
       {
-        var dockPanel = default( ModelItem );
+        var foundDataTemplateMI = default( ModelItem );
         var containsGroupByControl = false;
         var containsColumnManagerRow = false;
         //Looking for the DataTemplate holding the dockpanel containing both elements.
-        if( !ViewManager.GetCardViewDualHeader( viewMI.Properties[ ViewBase.FixedHeadersProperty ], out dockPanel, out containsGroupByControl, out containsColumnManagerRow ) || !containsGroupByControl )
+        if( !ViewManager.GetCardViewDualHeader( viewMI.Properties[ ViewBase.FixedHeadersProperty ], out foundDataTemplateMI, out containsGroupByControl, out containsColumnManagerRow ) || !containsGroupByControl )
         {
-          if( !ViewManager.GetCardViewDualHeader( viewMI.Properties[ ViewBase.HeadersProperty ], out dockPanel, out containsGroupByControl, out containsColumnManagerRow ) || !containsGroupByControl )
+          if( !ViewManager.GetCardViewDualHeader( viewMI.Properties[ ViewBase.HeadersProperty ], out foundDataTemplateMI, out containsGroupByControl, out containsColumnManagerRow ) || !containsGroupByControl )
           {
-            if( !ViewManager.GetCardViewDualHeader( viewMI.Properties[ ViewBase.FootersProperty ], out dockPanel, out containsGroupByControl, out containsColumnManagerRow ) || !containsGroupByControl )
+            if( !ViewManager.GetCardViewDualHeader( viewMI.Properties[ ViewBase.FootersProperty ], out foundDataTemplateMI, out containsGroupByControl, out containsColumnManagerRow ) || !containsGroupByControl )
             {
-              ViewManager.GetCardViewDualHeader( viewMI.Properties[ ViewBase.FixedFootersProperty ], out dockPanel, out containsGroupByControl, out containsColumnManagerRow );
+              ViewManager.GetCardViewDualHeader( viewMI.Properties[ ViewBase.FixedFootersProperty ], out foundDataTemplateMI, out containsGroupByControl, out containsColumnManagerRow );
             }
           }
         }
         if( containsGroupByControl )
         {
-          foreach( var child in dockPanel.Content.Value.Content.Collection )
+          foreach( var child in foundDataTemplateMI.Content.Value.Content.Collection )
           {
             if( typeof( GroupByControl ).IsAssignableFrom( child.ItemType ) )
             {

@@ -28,9 +28,9 @@ namespace Xceed.Wpf.DataGrid.VisualStudio.Design.SampleData
               ds.ReadXmlSchema( northwindSchemaStream );
           }
 
-          using( Stream schemaStream = asm.GetManifestResourceStream( "Xceed.Wpf.DataGrid.VisualStudio.Design.SampleData.northwind.xml" ) )
+          using( Stream northwindDataStream = asm.GetManifestResourceStream( "Xceed.Wpf.DataGrid.VisualStudio.Design.SampleData.northwind.xml" ) )
           {
-              ds.ReadXml( schemaStream, XmlReadMode.Auto );
+              ds.ReadXml( northwindDataStream, XmlReadMode.Auto );
           }
 
           ds.Locale = new CultureInfo( "en-US" );
