@@ -79,7 +79,7 @@ namespace CommonControls.ControlsCache
                 string ctrlname = elem.Name;
                 string isenabledkey = ctrlname + ISENABLEDKEY;
                 string ischeckedkey = ctrlname + ISCHECKEDKEY;
-                string selectedindex = ctrlname + SELECTEDINDEXKEY;
+                string selectedindexkey = ctrlname + SELECTEDINDEXKEY;
                 string txtkey = ctrlname + TEXTBOXTEXTKEY;
                 string txtreadonlykey = ctrlname + TEXTBOXISREADONLYKEY;
 
@@ -106,11 +106,11 @@ namespace CommonControls.ControlsCache
                 }
                 if (elem is ComboBox)
                 {
-                    if (cache.ContainsKey(selectedindex))
+                    if (cache.ContainsKey(selectedindexkey))
                     {
-                        cache.Remove(selectedindex);
+                        cache.Remove(selectedindexkey);
                     }
-                    cache.Add(selectedindex, (elem as ComboBox).SelectedIndex);
+                    cache.Add(selectedindexkey, (elem as ComboBox).SelectedIndex);
                 }
                 if (elem is TextBox)
                 {
@@ -143,7 +143,7 @@ namespace CommonControls.ControlsCache
                 string ctrlname = elem.Name;
                 string isenabledkey = ctrlname + ISENABLEDKEY;
                 string ischeckedkey = ctrlname + ISCHECKEDKEY;
-                string selectedindex = ctrlname + SELECTEDINDEXKEY;
+                string selectedindexkey = ctrlname + SELECTEDINDEXKEY;
                 string txtkey = ctrlname + TEXTBOXTEXTKEY;
                 string txtreadonlykey = ctrlname + TEXTBOXISREADONLYKEY;
                   
@@ -157,9 +157,9 @@ namespace CommonControls.ControlsCache
                 {
                     HandleCheckBoxIsChecked(cache, ischeckedkey, (elem as CheckBox));
                 }
-                if (elem is ComboBox && cache.ContainsKey(selectedindex))
+                if (elem is ComboBox && cache.ContainsKey(selectedindexkey))
                 {
-                    HandleComboBoxSelectedIndex(cache, selectedindex, (elem as ComboBox));
+                    HandleComboBoxSelectedIndex(cache, selectedindexkey, (elem as ComboBox));
                 }
                 if (elem is TextBox)
                 {
