@@ -98,7 +98,7 @@ namespace REX.Common
       {
         ControlRef = control;
         ControlMainRef = controlMain; 
-        ControlMainRef.VisibleChanged += new EventHandler(REXExtensionPanel_VisibleChanged);
+        ControlMainRef.VisibleChanged += new EventHandler(ControlMainRef_VisibleChanged);
         ControlMainRef.ParentChanged += new EventHandler(ControlMainRef_ParentChanged);
         return;
       }
@@ -113,7 +113,7 @@ namespace REX.Common
       Refresh();
     }
 
-    void REXExtensionPanel_VisibleChanged(object sender, EventArgs e)
+    void ControlMainRef_VisibleChanged(object sender, EventArgs e)
     {
       Refresh();
     }

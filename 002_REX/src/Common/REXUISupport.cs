@@ -123,9 +123,9 @@ namespace REX.Common
 
                 if (SeparatorLeft)
                 {
-                    bool Add = false;
-                    if (InsertPosition > 0 && items[InsertPosition - 1].GetType().Equals(typeof(ToolStripSeparator))) Add = true;
-                    if (items.Count == 0) Add = true;
+                    bool SkipSeparator = false;
+                    if (InsertPosition > 0 && items[InsertPosition - 1].GetType().Equals(typeof(ToolStripSeparator))) SkipSeparator = true;
+                    if (items.Count == 0) SkipSeparator = true;
 
                     if (InsertPosition > 0 && HideCommands != null)
                     {
@@ -138,10 +138,10 @@ namespace REX.Common
                                 break;
                             }
                         }
-                        if (foundCommand == false) Add = true;
+                        if (foundCommand == false) SkipSeparator = true;
                     }
 
-                    if (Add == false)
+                    if (SkipSeparator == false)
                     {
                         items.Insert(InsertPosition, new ToolStripSeparator());
                         InsertPosition++;
@@ -153,9 +153,9 @@ namespace REX.Common
 
                 if (SeparatorRight)
                 {
-                    bool Add = false;
-                    if (InsertPosition < items.Count && items[InsertPosition].GetType().Equals(typeof(ToolStripSeparator))) Add = true;
-                    if (items.Count == 1) Add = true;
+                    bool SkipSeparator = false;
+                    if (InsertPosition < items.Count && items[InsertPosition].GetType().Equals(typeof(ToolStripSeparator))) SkipSeparator = true;
+                    if (items.Count == 1) SkipSeparator = true;
 
                     if (InsertPosition < items.Count && HideCommands != null)
                     {
@@ -168,21 +168,21 @@ namespace REX.Common
                                 break;
                             }
                         }
-                        if (foundCommand == false) Add = true;
+                        if (foundCommand == false) SkipSeparator = true;
                     }
 
-                    if (Add == false) items.Insert(InsertPosition, new ToolStripSeparator());
+                    if (SkipSeparator == false) items.Insert(InsertPosition, new ToolStripSeparator());
                 }
             }
             else
             {
                 if (SeparatorLeft)
                 {
-                    bool Add = false;
-                    if (InsertPosition > 0 && items[InsertPosition - 1].GetType().Equals(typeof(ToolStripSeparator))) Add = true;
-                    if (items.Count == 0) Add = true;
+                    bool SkipSeparator = false;
+                    if (InsertPosition > 0 && items[InsertPosition - 1].GetType().Equals(typeof(ToolStripSeparator))) SkipSeparator = true;
+                    if (items.Count == 0) SkipSeparator = true;
 
-                    if (Add == false) items.Add(new ToolStripSeparator());
+                    if (SkipSeparator == false) items.Add(new ToolStripSeparator());
                 }
 
                 items.Add(Item);
