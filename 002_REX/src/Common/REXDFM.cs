@@ -141,17 +141,17 @@ namespace REX.Common
             /// </summary>
             public override bool Equals(object obj)
             {
-                DisplayDefinition obj2 = obj as DisplayDefinition;
+                DisplayDefinition other = obj as DisplayDefinition;
 
-                if (obj2 != null)
+                if (other != null)
                 {
-                    return obj2.DisplayType == this.DisplayType &&
-                            obj2.EngineeringFormat == this.EngineeringFormat &&
-                            obj2.Power == this.Power &&
-                            obj2.RoundingIncrement == this.RoundingIncrement &&
-                            obj2.Separator == this.Separator &&
-                            obj2.UnitDefinition == this.UnitDefinition &&
-                            obj2.UnitSymbol == this.UnitSymbol;
+                    return other.DisplayType == this.DisplayType &&
+                            other.EngineeringFormat == this.EngineeringFormat &&
+                            other.Power == this.Power &&
+                            other.RoundingIncrement == this.RoundingIncrement &&
+                            other.Separator == this.Separator &&
+                            other.UnitDefinition == this.UnitDefinition &&
+                            other.UnitSymbol == this.UnitSymbol;
                 }
 
                 // Reached only for null or another type, so the result is false.
@@ -718,9 +718,7 @@ namespace REX.Common
                 List<double> list = new List<double>();
                 foreach (double vl in Value)
                 {
-                    double val = vl;
-                    double add_val = ThisExtension.Units.Base(val, fcd.nameUnit, fcd.power);
-                    list.Add(add_val);
+                    list.Add(ThisExtension.Units.Base(vl, fcd.nameUnit, fcd.power));
                 }
                 return fcd.InvokeUserValidationComplex(list);
             }
@@ -816,18 +814,15 @@ namespace REX.Common
                         {
                             List<double> cont_list = GetComplexDataBase(fcd);
 
-                            double val;
                             foreach (double cont_obj in cont_list)
                             {
-                                val = cont_obj;
-
                                 if (m_interfaceType == REXInterfaceType.eInterfaceRevitSpecific)
                                 {
-                                    list.Add(ThisExtension.Units.Interface(val, fcd.nameUnit, fcd.power, m_interfaceName));
+                                    list.Add(ThisExtension.Units.Interface(cont_obj, fcd.nameUnit, fcd.power, m_interfaceName));
                                 }
                                 else
                                 {
-                                    list.Add(ThisExtension.Units.Interface(val, fcd.nameUnit, fcd.power, m_interfaceType));
+                                    list.Add(ThisExtension.Units.Interface(cont_obj, fcd.nameUnit, fcd.power, m_interfaceType));
                                 }
                             }
                         }
@@ -868,18 +863,15 @@ namespace REX.Common
                         {
                             List<double> cont_list = cnt.GetComplexDoubleValue();
 
-                            double val;
                             foreach (double cont_obj in cont_list)
                             {
-                                val = cont_obj;
-
                                 if(IsDisplayDef(fcd))
                                 {
-                                    list.Add(ThisExtension.Units.CalculateToBase(val, fcd.power, fcd.displayUnitDef.UnitDefinition));
+                                    list.Add(ThisExtension.Units.CalculateToBase(cont_obj, fcd.power, fcd.displayUnitDef.UnitDefinition));
                                 }
                                 else
                                 {
-                                    list.Add(ThisExtension.Units.Base(val, fcd.nameUnit, fcd.power));
+                                    list.Add(ThisExtension.Units.Base(cont_obj, fcd.nameUnit, fcd.power));
                                 }  
                             }
                         }
@@ -1135,24 +1127,21 @@ namespace REX.Common
                     m_ObjectInit = true;
 
                     // An empty input list writes an empty list to the control.
-                    List<double> interface_list = new List<double>();
-                    double val;
+                    List<double> base_list = new List<double>();
                     foreach(double cont_obj in Value)
                     {
-                        val = cont_obj;
-
                         if (m_interfaceType == REXInterfaceType.eInterfaceRevitSpecific)
                         {
-                            interface_list.Add(ThisExtension.Units.Base(val, fcd.nameUnit, fcd.power, m_interfaceName));
+                            base_list.Add(ThisExtension.Units.Base(cont_obj, fcd.nameUnit, fcd.power, m_interfaceName));
                         }
                         else
                         {
-                            interface_list.Add(ThisExtension.Units.Base(val, fcd.nameUnit, fcd.power, m_interfaceType));
+                            base_list.Add(ThisExtension.Units.Base(cont_obj, fcd.nameUnit, fcd.power, m_interfaceType));
                         }
                     }
 
 
-                    SetComplexDataBase(fcd, interface_list);
+                    SetComplexDataBase(fcd, base_list);
 
                     m_ObjectInit = false;
 
@@ -1183,25 +1172,22 @@ namespace REX.Common
                 {
                     m_ObjectInit = true;
 
-                    List<double> interface_list = new List<double>();
-                    double val;
+                    List<double> display_list = new List<double>();
                     foreach (double cont_obj in Value)
                     {
-                        val = cont_obj;
-
                         if (IsDisplayDef(fcd))
                         {
-                            interface_list.Add(ThisExtension.Units.CalculateFromBase(val, fcd.power, fcd.displayUnitDef.UnitDefinition));
+                            display_list.Add(ThisExtension.Units.CalculateFromBase(cont_obj, fcd.power, fcd.displayUnitDef.UnitDefinition));
                         }
                         else
                         {
-                            interface_list.Add(ThisExtension.Units.Display(val, fcd.nameUnit, fcd.power));
+                            display_list.Add(ThisExtension.Units.Display(cont_obj, fcd.nameUnit, fcd.power));
                         }
                     }
 
 
                     // The list holds display values, one per input element, in input order.
-                    cnt.SetComplexValue(interface_list);
+                    cnt.SetComplexValue(display_list);
 
                     m_ObjectInit = false;
 
@@ -1608,8 +1594,8 @@ namespace REX.Common
             {
                 // The range-check flags are captured before SetUnitObject calls Reset on the
                 // control, and are written back together with the restored limits.
-                bool not_ch_MAX = fcd.UnitObject.RangeMaxCheck;
-                bool not_ch_MIN = fcd.UnitObject.RangeMinCheck;
+                bool maxCheck = fcd.UnitObject.RangeMaxCheck;
+                bool minCheck = fcd.UnitObject.RangeMinCheck;
 
                 // Formatting is rebuilt from nameUnit and power through the current unit settings,
                 // not from displayUnitDef.
@@ -1617,8 +1603,8 @@ namespace REX.Common
 
                 // fcd.max and fcd.min are the base-unit snapshot taken by BeforeParamsChange.
                 // Without that earlier call they are 0.
-                SetBaseMaxValue(fcd, not_ch_MAX, fcd.max);
-                SetBaseMinValue(fcd, not_ch_MIN, fcd.min);
+                SetBaseMaxValue(fcd, maxCheck, fcd.max);
+                SetBaseMinValue(fcd, minCheck, fcd.min);
 
                 if (cnt.Complex)
                 {
@@ -1823,12 +1809,12 @@ namespace REX.Common
 
                 for (int j = numb + 1; j < s.Length; j++)
                 {
-                    String control5 = s.Substring(j, 1);
+                    String digit = s.Substring(j, 1);
 
                     // A failed TryParse writes 0 into power. So a Tag with a separator but no
                     // digit after it ends with power 0, while a Tag with no separator keeps the
                     // default 1.
-                    if (Int32.TryParse(control5, out power))
+                    if (Int32.TryParse(digit, out power))
                     {
                         return;
                     }
