@@ -531,12 +531,7 @@ namespace REX.Common
                 }
 
                 REXCommand Cmd = new REXCommand(REXCommandType.GetAPI, "APIInterface");
-                object rReturn = App.Command(ref Cmd);
-
-                if (rReturn != null)
-                {
-                    return rReturn;
-                }
+                return App.Command(ref Cmd);
             }
             catch
             {

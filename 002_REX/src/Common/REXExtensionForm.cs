@@ -42,7 +42,7 @@ namespace REX.Common
       // otherwise both FormHookUpdate overloads do nothing.
       if (this.ExtensionRef == null || this.ThisContext.Control.ControlMode != REXControlMode.REX_Modeless)
         return;
-      this.FormHookRef = new REX.Common.Win32.FormHook((Control) this);
+      this.FormHookRef = new REX.Common.Win32.FormHook(this);
     }
 
     [Browsable(false)]
@@ -65,7 +65,7 @@ namespace REX.Common
       {
         if (this.ExtensionRef != null)
           return this.ExtensionRef.ThisApplication;
-        return (REXApplication) null;
+        return null;
       }
     }
 
@@ -77,7 +77,7 @@ namespace REX.Common
         // Null without an extension, which makes ThisProduct fall back to Undefined.
         if (this.ExtensionRef != null)
           return this.ExtensionRef.ThisApplication.Context2;
-        return (REXContext) null;
+        return null;
       }
     }
 

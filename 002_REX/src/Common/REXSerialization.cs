@@ -24,14 +24,13 @@ namespace REX.Common
             List<char> chars = new List<char>();
             for (int i = 0; i < FromString.Length; i++)
             {
-                List<char> temp = new List<char>(FromString[i]);
-                chars.AddRange(temp);
+                chars.AddRange(FromString[i]);
             }
 
             MemoryStream dataStream = null;
             try
             {
-                dataStream = new MemoryStream(Convert.FromBase64CharArray(chars.ToArray(), 0, (int)chars.Count));
+                dataStream = new MemoryStream(Convert.FromBase64CharArray(chars.ToArray(), 0, chars.Count));
             }
             catch
             {
@@ -47,8 +46,7 @@ namespace REX.Common
         public static BinaryWriter CreateBinaryWriter()
         {
             MemoryStream dataStream = new MemoryStream();
-            BinaryWriter data = new BinaryWriter(dataStream);
-            return data;
+            return new BinaryWriter(dataStream);
         }
 
         public static bool Serialize(BinaryWriter Data, ISerializable obj)
@@ -58,7 +56,7 @@ namespace REX.Common
                 IFormatter formatter = new BinaryFormatter();
                 Stream wrstream = new MemoryStream();
                 formatter.Serialize(wrstream, obj);
-                Data.Write((Int64)wrstream.Length);
+                Data.Write(wrstream.Length);
                 if (wrstream.Length > 0)
                 {
                     Data.Write(((MemoryStream)wrstream).GetBuffer(), 0, (int)wrstream.Length);
@@ -78,7 +76,7 @@ namespace REX.Common
                     byte[] wrbytes = Data.ReadBytes((int)wrsize);
                     IFormatter formatter = new BinaryFormatter();
                     Stream wrstream = new MemoryStream(wrbytes, 0, (int)wrsize);
-                    return (object)formatter.Deserialize(wrstream);
+                    return formatter.Deserialize(wrstream);
                 }
                 else return null;
             }
@@ -91,11 +89,11 @@ namespace REX.Common
 
             if (ListData != null)
             {
-                data.Write((int)ListData.Count);
+                data.Write(ListData.Count);
                 foreach (int Type in ListData.Keys)
                 {
-                    data.Write((int)Type);
-                    data.Write((string)ListData[Type]);
+                    data.Write(Type);
+                    data.Write(ListData[Type]);
                 }
             }
             else data.Write((int)0);
@@ -125,10 +123,10 @@ namespace REX.Common
 
             if (ListData != null)
             {
-                data.Write((int)ListData.Count);
+                data.Write(ListData.Count);
                 for (int i = 0; i < ListData.Count; i++)
                 {
-                    data.Write((int)ListData[i]);
+                    data.Write(ListData[i]);
                 }
             }
             else data.Write((int)0);
@@ -210,14 +208,13 @@ namespace REX.Common
             List<char> chars = new List<char>();
             for (int i = 0; i < FromString.Length; i++)
             {
-                List<char> temp = new List<char>(FromString[i]);
-                chars.AddRange(temp);
+                chars.AddRange(FromString[i]);
             }
 
             MemoryStream dataStream = null;
             try
             {
-                dataStream = new MemoryStream(Convert.FromBase64CharArray(chars.ToArray(), 0, (int)chars.Count));
+                dataStream = new MemoryStream(Convert.FromBase64CharArray(chars.ToArray(), 0, chars.Count));
             }
             catch
             {

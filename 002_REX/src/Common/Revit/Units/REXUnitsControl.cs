@@ -130,8 +130,7 @@ namespace REX.Common.Revit.Units
             if (e.Data.TryGetValue("Id", out Value))
             {
                 e.Data.Remove("Id");
-                String TempString = FOptions.Units.ToString();
-                e.Data.Add("Id", TempString);
+                e.Data.Add("Id", FOptions.Units.ToString());
                 e.Exponential = false; // указываем, что длина должна быть не в экспоненциальном значении, а в числовом
             }
         }
