@@ -211,9 +211,9 @@ namespace REX.WoodenConstruction.Resources.Dialogs
 								// Intersection of the allowed ranges: the largest minimum and the
 								// smallest maximum. For ranges 100–500 and 200–600 this gives 200
 								// and 500, so the box shows the midpoint 350.
-								double maxPos = SelectedElements.Cast<ICollar>().Max(coll => coll.MinPosition);
-								double minPos = SelectedElements.Cast<ICollar>().Min(coll => coll.MaxPosition);
-								this.numericPosition.Text = Math.Round((maxPos + minPos) / 2, 2).ToString();
+								double lowerPos = SelectedElements.Cast<ICollar>().Max(coll => coll.MinPosition);
+								double upperPos = SelectedElements.Cast<ICollar>().Min(coll => coll.MaxPosition);
+								this.numericPosition.Text = Math.Round((lowerPos + upperPos) / 2, 2).ToString();
 						}
 
 						// Runs last, so any non-empty selection leaves the button enabled whatever
@@ -922,8 +922,8 @@ namespace REX.WoodenConstruction.Resources.Dialogs
 
 						if(SelectedElements.Count > 0)
 						{
-								double lowerVal = SelectedElements.ToList().Cast<ICollar>().Max(face => face.MinPosition);
-								double upperVal = SelectedElements.ToList().Cast<ICollar>().Min(face => face.MaxPosition);
+								double lowerVal = SelectedElements.ToList().Cast<ICollar>().Max(coll => coll.MinPosition);
+								double upperVal = SelectedElements.ToList().Cast<ICollar>().Min(coll => coll.MaxPosition);
 
 								if(comboLevels.SelectedItem == null)
 								{

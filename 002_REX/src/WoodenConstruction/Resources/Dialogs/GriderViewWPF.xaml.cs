@@ -868,7 +868,7 @@ namespace REX.WoodenConstruction.Resources.Dialogs
             string uiText = senderTextBox.Text;
             // Strips exponent and plus signs so the box never holds scientific notation; "1e+3"
             // becomes "13".
-            string internal_text = ((TextBox)(sender as Xceed.Wpf.Controls.NumericTextBox)).Text.Replace("e", "").Replace("+", "");
+            string internal_text = senderTextBox.Text.Replace("e", "").Replace("+", "");
 
             if (uiText != internal_text)
             {
@@ -912,18 +912,18 @@ namespace REX.WoodenConstruction.Resources.Dialogs
                     // chosen level (null when face-relative) before its bounds are read.
                     facesList.ToList().ForEach(face => face.SelectedLevel = selectedLvl);
 
-                    double max = 0;
-                    double min = 0;
+                    double lowerBound = 0;
+                    double upperBound = 0;
 
                     // The accepted range is the overlap of every face's range: the lower bound is
                     // the largest GriderMinPos and the upper bound the smallest GriderMaxPos.
                     // Faces at 100..500 and 200..400 accept only 200..400, and if the ranges do
                     // not overlap no value passes.
-                    max = facesList.Max(face => face.GriderMinPos);
-                    min = facesList.Min(face => face.GriderMaxPos);
+                    lowerBound = facesList.Max(face => face.GriderMinPos);
+                    upperBound = facesList.Min(face => face.GriderMaxPos);
 
                     double newZVal = double.Parse(numericAddGriderPosition.Text);
-                    if (newZVal <= min && newZVal >= max)
+                    if (newZVal <= upperBound && newZVal >= lowerBound)
                     {
                         this.numericAddGriderPosition.PaintAsValid();
                         if (selectedFaces.Count() > 0)
@@ -986,13 +986,13 @@ namespace REX.WoodenConstruction.Resources.Dialogs
 
         private void RefreshLevelDescription()
         {
-            var description = this.comboAddGriderLevels.SelectedItem as Autodesk.Revit.DB.Level;
-            if (description != null)
+            var level = this.comboAddGriderLevels.SelectedItem as Autodesk.Revit.DB.Level;
+            if (level != null)
             {
                 StringBuilder sb = new StringBuilder();
-                sb.Append(description.Name);
+                sb.Append(level.Name);
                 sb.Append(": ");
-                sb.Append(Math.Round(RexValue.ConvertLengthInterfaceToDisplayValue(description.Elevation), 2).ToString());
+                sb.Append(Math.Round(RexValue.ConvertLengthInterfaceToDisplayValue(level.Elevation), 2).ToString());
                 sb.Append(" ");
                 sb.Append(ResourcesCore.CommonStrings.MilimetersUnit);
                 this.tbLevelName.Text = sb.ToString();
@@ -1031,18 +1031,18 @@ namespace REX.WoodenConstruction.Resources.Dialogs
              List<BeamSystemFace> facesList = GetFacesAndContextFaces();
             if (facesList.Count > 0)
             {
-                double max = facesList.Max(face => face.GriderMinPos);
-                double min = facesList.Min(face => face.GriderMaxPos);
+                double lowerBound = facesList.Max(face => face.GriderMinPos);
+                double upperBound = facesList.Min(face => face.GriderMaxPos);
                 // Which bound goes to which label depends on whether a level is selected.
                 if (comboAddGriderLevels.SelectedItem == null)
                 {
-                    tbMaxValue.Text = min.ToString();
-                    tbMinValue.Text = max.ToString();
+                    tbMaxValue.Text = upperBound.ToString();
+                    tbMinValue.Text = lowerBound.ToString();
                 }
                 else
                 {
-                    tbMaxValue.Text = max.ToString();
-                    tbMinValue.Text = min.ToString();
+                    tbMaxValue.Text = lowerBound.ToString();
+                    tbMinValue.Text = upperBound.ToString();
                 }
 
                 string unit = string.Format(" {0}", this.dimensionUnit);

@@ -173,11 +173,11 @@ namespace REX.WoodenConstruction.Resources.Dialogs
         else
           numericHeight.Text = string.Empty;
         
-        double cuttingMax = (SelectedElements[0] as HipValley).DisplayCutting;
+        double firstCutting = (SelectedElements[0] as HipValley).DisplayCutting;
         // The cutting is shown only if all selected elements share it and it is valid. Otherwise 0
         // is written; 0 fails ValidateCutting, so the TextChanged handler marks the box invalid
         // and writes nothing back.
-        if (ValidateCutting(cuttingMax) && SelectedElements.Where(element => (element as HipValley).DisplayCutting == cuttingMax).Count() == SelectedElements.Count)
+        if (ValidateCutting(firstCutting) && SelectedElements.Where(element => (element as HipValley).DisplayCutting == firstCutting).Count() == SelectedElements.Count)
           numericFixedSpacing.Text = (SelectedElements[0] as HipValley).Cutting.Display.ToString(prec);
         else
           numericFixedSpacing.Text = 0.0.ToString(prec);

@@ -902,17 +902,17 @@ namespace REX.WoodenConstruction.Resources.Dialogs
         #region numericFixedSpacing_LostFocus
         private void numericFixedSpacing_LostFocus(object sender, RoutedEventArgs e)
         {
-            double firstFaceFixedSpacing = 0;
+            double commonFixedSpacing = 0;
 
             for (int i = 0, ie = selectedFaces.Count; i < ie; i++)
             {
                 if (i == 0)
                 {
-                    firstFaceFixedSpacing = selectedFaces[i].FixedSpacing;
+                    commonFixedSpacing = selectedFaces[i].FixedSpacing;
                 }
-                else if (firstFaceFixedSpacing != selectedFaces[i].FixedSpacing)
+                else if (commonFixedSpacing != selectedFaces[i].FixedSpacing)
                 {
-                    firstFaceFixedSpacing = 0;
+                    commonFixedSpacing = 0;
                     break;
                 }
             }
@@ -924,7 +924,7 @@ namespace REX.WoodenConstruction.Resources.Dialogs
             // every face.
             if (string.IsNullOrEmpty(this.numericFixedSpacing.Text) == false
                     && double.TryParse(this.numericFixedSpacing.Text, out result)
-                    && Math.Abs(firstFaceFixedSpacing - result) > 0.1)
+                    && Math.Abs(commonFixedSpacing - result) > 0.1)
             {
                 // Suppresses grid refreshes while the faces recalculate rafter positions.
                 this.updating = true;

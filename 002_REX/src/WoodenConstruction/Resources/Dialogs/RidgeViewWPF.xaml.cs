@@ -485,9 +485,9 @@ namespace REX.WoodenConstruction.Resources.Dialogs {
                     // Each side height is divided by the sine of that side's face slope, and the
                     // difference is passed as the offset. The labels are rewritten per ridge, so
                     // they show the last ridge in the selection.
-                    var cos1 = H2.Value / Math.Sin(ridge.RightFaceSlope);
-                    var cos2 = H1.Value / Math.Sin(ridge.LeftFaceSlope);
-                    RefreshOffsetLabels(cos2 - cos1, width);
+                    var rightSlantLength = H2.Value / Math.Sin(ridge.RightFaceSlope);
+                    var leftSlantLength = H1.Value / Math.Sin(ridge.LeftFaceSlope);
+                    RefreshOffsetLabels(leftSlantLength - rightSlantLength, width);
                 }
             }
         }
@@ -543,9 +543,9 @@ namespace REX.WoodenConstruction.Resources.Dialogs {
             foreach (Ridge ridge in SelectedElements.Cast<Ridge>()) {
                 ridge.H1Display = H1;
                 if (check) {
-                    var cos1 = H2.Value / Math.Sin(ridge.RightFaceSlope);
-                    var cos2 = H1 / Math.Sin(ridge.LeftFaceSlope);
-                    RefreshOffsetLabels(cos2 - cos1, width.Value);
+                    var rightSlantLength = H2.Value / Math.Sin(ridge.RightFaceSlope);
+                    var leftSlantLength = H1 / Math.Sin(ridge.LeftFaceSlope);
+                    RefreshOffsetLabels(leftSlantLength - rightSlantLength, width.Value);
                 }
             }
         }
@@ -560,9 +560,9 @@ namespace REX.WoodenConstruction.Resources.Dialogs {
                 foreach (Ridge ridge in SelectedElements.Cast<Ridge>()) {
                     ridge.H2Display = H2.Value;
                     if (check) {
-                        var cos1 = H2.Value / Math.Sin(ridge.RightFaceSlope);
-                        var cos2 = H1.Value / Math.Sin(ridge.LeftFaceSlope);
-                        RefreshOffsetLabels(cos2 - cos1, width.Value);
+                        var rightSlantLength = H2.Value / Math.Sin(ridge.RightFaceSlope);
+                        var leftSlantLength = H1.Value / Math.Sin(ridge.LeftFaceSlope);
+                        RefreshOffsetLabels(leftSlantLength - rightSlantLength, width.Value);
                     }
                 }
             }
