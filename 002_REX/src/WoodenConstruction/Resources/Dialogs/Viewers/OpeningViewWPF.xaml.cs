@@ -80,7 +80,7 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers
             viewer.BorderThickness = new Thickness(1.0);
             viewer.Height = 390.0;
             precision = underlyingExtension.GetPrecision();
-            string suffix = ext.GetDimensionSymbol() as string;
+            string suffix = ext.GetDimensionSymbol();
             cbNormalizedValue.ItemsSource = NominalSizeItem.GetItems(ext.IsLengthMetricUnits());
             cbNormalizedValue.SelectionChanged += CbNormalizedValue_SelectionChanged;
 
@@ -88,8 +88,8 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers
             this.textBlock6.Text = suffix;
             this.textBlock7.Text = suffix;
             this.textBlock9.Text = suffix;
-            ((System.Windows.Controls.TextBox)this.numericD1).Text = defaultValue.ToString(precision);
-            ((System.Windows.Controls.TextBox)this.numericD2).Text = defaultValue.ToString(precision);
+            this.numericD1.Text = defaultValue.ToString(precision);
+            this.numericD2.Text = defaultValue.ToString(precision);
         }
 
         private void CbNormalizedValue_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -139,11 +139,11 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers
             panelViewer.Children.Add(viewer);
             Storehouse.Instance.CurrentViewer = viewer;
             numericWidth.Focus();
-            ((System.Windows.Controls.TextBox)this.numericWidth).Text = 
+            this.numericWidth.Text = 
                 Main.RexValue.ConvertLengthBaseToDisplayValue(DefaultValuesManager.Instance.OpeningTab.Width)
                 .ToString(precision);
 
-            ((System.Windows.Controls.TextBox)this.numericHeight).Text =
+            this.numericHeight.Text =
                 Main.RexValue.ConvertLengthBaseToDisplayValue(DefaultValuesManager.Instance.OpeningTab.Height)
                 .ToString(precision);
 
@@ -238,38 +238,38 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers
                 // Otherwise it is left blank, and the exchange type combo gets index -1.
                 if (selectedOpenings.Where(element => element.WidthDisplay == selectedOpenings[0].WidthDisplay).Count() == selectedOpenings.Count)
                 {
-                    ((System.Windows.Controls.TextBox)this.numericWidth).Text = selectedOpenings[0].WidthDisplay.ToString(precision);                  
+                    this.numericWidth.Text = selectedOpenings[0].WidthDisplay.ToString(precision);                  
                 }
                 else
                 {
-                    ((System.Windows.Controls.TextBox)this.numericWidth).Text = "";                 
+                    this.numericWidth.Text = "";                 
                 }
 
                 if (selectedOpenings.Where(element => element.HeightDisplay == selectedOpenings[0].HeightDisplay).Count() == selectedOpenings.Count)
                 {
-                    ((System.Windows.Controls.TextBox)this.numericHeight).Text = selectedOpenings[0].HeightDisplay.ToString(precision);
+                    this.numericHeight.Text = selectedOpenings[0].HeightDisplay.ToString(precision);
                 }
                 else
                 {
-                    ((System.Windows.Controls.TextBox)this.numericHeight).Text = "";
+                    this.numericHeight.Text = "";
                 }
 
                 if (selectedOpenings.Where(element => element.VisualD1 == selectedOpenings[0].VisualD1).Count() == selectedOpenings.Count)
                 {
-                    ((System.Windows.Controls.TextBox)this.numericD1).Text = selectedOpenings[0].VisualD1.ToString(precision);
+                    this.numericD1.Text = selectedOpenings[0].VisualD1.ToString(precision);
                 }
                 else
                 {
-                    ((System.Windows.Controls.TextBox)this.numericD1).Text ="";
+                    this.numericD1.Text ="";
                 }
 
                 if (selectedOpenings.Where(element => element.VisualD2 == selectedOpenings[0].VisualD2).Count() == selectedOpenings.Count)
                 {
-                    ((System.Windows.Controls.TextBox)this.numericD2).Text = selectedOpenings[0].VisualD2.ToString(precision);
+                    this.numericD2.Text = selectedOpenings[0].VisualD2.ToString(precision);
                 }
                 else
                 {
-                   ((System.Windows.Controls.TextBox)this.numericD2).Text="";
+                   this.numericD2.Text="";
                 }
 
                 if (selectedOpenings.Where(element => element.VerticalBeamsType == selectedOpenings[0].VerticalBeamsType).Count() == selectedOpenings.Count)
@@ -319,11 +319,11 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers
         private void numericWidth_TextChanged(object sender, TextChangedEventArgs e)
         {
             try { 
-            if (((System.Windows.Controls.TextBox)this.numericWidth).Text != "")
+            if (this.numericWidth.Text != "")
             {
                 // Text that does not parse throws before anything is assigned, so the elements and
                 // the stored default keep their old values.
-                double newValue = Double.Parse(((System.Windows.Controls.TextBox)this.numericWidth).Text);
+                double newValue = Double.Parse(this.numericWidth.Text);
                 SelectedElements.ToList().ForEach(element => element.WidthDisplay = newValue);
                     // A typed width also becomes the stored default, in base units.
                     DefaultValuesManager.Instance.OpeningTab.Width = Main.RexValue.ConvertLengthDisplayToBaseValue(newValue);
@@ -337,7 +337,7 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers
         private void numericHeight_TextChanged(object sender, TextChangedEventArgs e)
         {
             double newValue;
-            if (((System.Windows.Controls.TextBox)this.numericHeight).Text != "" && Double.TryParse(((System.Windows.Controls.TextBox)this.numericHeight).Text, out newValue))
+            if (this.numericHeight.Text != "" && Double.TryParse(this.numericHeight.Text, out newValue))
             {
                 SelectedElements.ToList().ForEach(element => element.HeightDisplay = newValue);
                 DefaultValuesManager.Instance.OpeningTab.Height = Main.RexValue.ConvertLengthDisplayToBaseValue(newValue);
@@ -393,8 +393,8 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers
         {
             // D1 and D2 only have to be non-empty here. Their range is shown by the paint state of
             // the boxes and is not checked. Width and height must give a value.
-            return !((System.Windows.Controls.TextBox)this.numericD2).Text.Equals("") &&
-                   !((System.Windows.Controls.TextBox)this.numericD1).Text.Equals("") &&
+            return !this.numericD2.Text.Equals("") &&
+                   !this.numericD1.Text.Equals("") &&
                    this.numericWidth.GetValue() != null &&
                    this.numericHeight.GetValue() != null;
         }

@@ -507,7 +507,7 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers.ElementViewer
             phantom.Opacity = 0.6;
             // Dividing by the current scale keeps the phantom about 2.8 screen pixels thick under
             // the ScaleTransform. For example, scale 2 gives 1.4 canvas units.
-            phantom.StrokeThickness = 2.8 / Storehouse.Instance.CurrentViewer.CurrentScale;
+            phantom.StrokeThickness = ViewerConfig.RafterLineWidth / Storehouse.Instance.CurrentViewer.CurrentScale;
             phantom.Stroke = Brushes.LightGray;
             this.canvasMain.Children.Add(phantom);
             return phantom;
@@ -767,11 +767,11 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers.ElementViewer
             // 200 lands at 20 + 200·1.4 = 300.
             double coef = scale / (scale - zoomStep);
 
-            double newTop = Canvas.GetTop(canvasMain);
-            double newLeft = Canvas.GetLeft(canvasMain);
+            double currentTop = Canvas.GetTop(canvasMain);
+            double currentLeft = Canvas.GetLeft(canvasMain);
 
-            double futureNewTop = newTop * coef;
-            double futureNewLeft = newLeft * coef;
+            double futureNewTop = currentTop * coef;
+            double futureNewLeft = currentLeft * coef;
 
             Canvas.SetLeft(canvasMain, futureNewLeft);
             Canvas.SetTop(canvasMain, futureNewTop);
@@ -788,9 +788,6 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers.ElementViewer
             Canvas.SetLeft(canvasMain, futureNewLeft);
             Canvas.SetTop(canvasMain, futureNewTop);
 
-            Point labelPosition = new Point();
-            labelPosition.X = Canvas.GetLeft(canvasMain);
-            labelPosition.Y = Canvas.GetTop(canvasMain);
         }
 
         private void AutomaticPanForUnzoom(double scale)
@@ -801,11 +798,11 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers.ElementViewer
             // here.
             double coef = scale / (scale + zoomStep);
 
-            double newTop = Canvas.GetTop(canvasMain);
-            double newLeft = Canvas.GetLeft(canvasMain);
+            double currentTop = Canvas.GetTop(canvasMain);
+            double currentLeft = Canvas.GetLeft(canvasMain);
 
-            double futureNewTop = newTop * coef;
-            double futureNewLeft = newLeft * coef;
+            double futureNewTop = currentTop * coef;
+            double futureNewLeft = currentLeft * coef;
 
             Canvas.SetLeft(canvasMain, futureNewLeft);
             Canvas.SetTop(canvasMain, futureNewTop);

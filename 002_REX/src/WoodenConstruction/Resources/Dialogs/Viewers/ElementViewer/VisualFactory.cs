@@ -37,7 +37,7 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers.ElementViewer
             shape.Y2 = element.VisualEnd.Y;
 
             shape.Stroke = new SolidColorBrush(Color.FromRgb(180, 180, 180));
-            shape.StrokeThickness = 2.8;
+            shape.StrokeThickness = ViewerConfig.CollarLineWidth;
 
             //ссылка на бизнес-элемент, из которого сгенерировали визуальный предпросмотр
             //эта ссылка сохраняется на случай, если мы будем открывать форму редактирования
@@ -72,7 +72,7 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers.ElementViewer
             shape.Y2 = element.VisualEnd.Y;
 
             shape.Stroke = new SolidColorBrush(Color.FromRgb(180, 180, 180));
-            shape.StrokeThickness = 2.8;
+            shape.StrokeThickness = ViewerConfig.GriderLineWidth;
 
             //ссылка на бизнес-элемент, из которого сгенерировали визуальный предпросмотр
             //эта ссылка сохраняется на случай, если мы будем открывать форму редактирования
@@ -108,7 +108,7 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers.ElementViewer
 
             // Royal blue sets candidates apart from the grey lines of real elements.
             shape.Stroke = System.Windows.Media.Brushes.RoyalBlue;
-            shape.StrokeThickness = 2.8;
+            shape.StrokeThickness = ViewerConfig.CollarLineWidth;
 
             //ссылка на бизнес-элемент, из которого сгенерировали визуальный предпросмотр
             //эта ссылка сохраняется на случай, если мы будем открывать форму редактирования
@@ -156,7 +156,7 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers.ElementViewer
             shape.Y2 = element.VisualEnd.Y;
 
             shape.Stroke = new SolidColorBrush(Color.FromRgb(180, 180, 180));
-            shape.StrokeThickness = 2.8;
+            shape.StrokeThickness = ViewerConfig.RafterLineWidth;
 
             //ссылка на бизнес-элемент, из которого сгенерировали визуальный предпросмотр
             //эта ссылка сохраняется на случай, если мы будем открывать форму редактирования
@@ -252,7 +252,7 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers.ElementViewer
             shape.Y2 = element.VisualEnd.Y;
 
             shape.Stroke = new SolidColorBrush(Color.FromRgb(180, 180, 180));
-            shape.StrokeThickness = 2.8;
+            shape.StrokeThickness = ViewerConfig.HipValleyLineWidth;
 
             //ссылка на бизнес-элемент, из которого сгенерировали визуальный предпросмотр
             //эта ссылка сохраняется на случай, если мы будем открывать форму редактирования
@@ -278,7 +278,7 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers.ElementViewer
             shape.Y2 = element.VisualEnd.Y;
 
             shape.Stroke = new SolidColorBrush(Color.FromRgb(180, 180, 180));
-            shape.StrokeThickness = 2.8;
+            shape.StrokeThickness = ViewerConfig.RidgeLineWidth;
           
             //ссылка на бизнес-элемент, из которого сгенерировали визуальный предпросмотр
             //эта ссылка сохраняется на случай, если мы будем открывать форму редактирования
@@ -310,7 +310,7 @@ namespace REX.WoodenConstruction.Resources.Dialogs.Viewers.ElementViewer
             (textBlock.RenderTransform as TransformGroup).Children.Add(new RotateTransform());
             (textBlock.RenderTransform as TransformGroup).Children.Add(new ScaleTransform(-1, 1));
 
-            textBlock.FontSize = 9;
+            textBlock.FontSize = ViewerConfig.LabelFontSize;
             return textBlock;
         }
 
