@@ -468,7 +468,7 @@ namespace REX.WoodenConstruction
                     Point3 result = null;
                     foreach (var p in points)
                     {
-                        var temp = p.Distance(xyz.X, xyz.Y);
+                        var temp = p.SquaredDistanceXY(xyz.X, xyz.Y);
                         if (temp < dist)
                         {
                             dist = temp;
@@ -587,9 +587,7 @@ namespace REX.WoodenConstruction
                 z = double.MaxValue;
             }
 
-            XYZ point2 = new((norm.X), norm.Y, z);
-
-            return point2;
+            return new XYZ(norm.X, norm.Y, z);
         }
 
         /// <summary>
@@ -598,14 +596,14 @@ namespace REX.WoodenConstruction
         /// </summary>
         private double SetAlfa1(double alfa)
         {
-            double cos = Math.PI / 2;
-            if (alfa > cos)
+            double halfPi = Math.PI / 2;
+            if (alfa > halfPi)
             {
-                return alfa - cos;
+                return alfa - halfPi;
             }
             else
             {
-                return (2 * Math.PI) - (cos - alfa);
+                return (2 * Math.PI) - (halfPi - alfa);
             }
         }
 
@@ -1054,12 +1052,8 @@ namespace REX.WoodenConstruction
                 b = EdgePosition.DistanceBetween(intEnd.End, position.End);
                 var before = (isRaftersBefor) ? prev : next;
                 var after = isRaftersBefor ? next : prev;
-                EdgePosition edgeBefore;
-                EdgePosition edgeAfter;
-                edgeBefore = before;
-                edgeAfter = after;
-                XYZ startPB = edgeBefore.GetNextEnd(intEnd.Start) - intEnd.Start;
-                XYZ startPA = edgeAfter.GetNextEnd(intEnd.End) - intEnd.End;
+                XYZ startPB = before.GetNextEnd(intEnd.Start) - intEnd.Start;
+                XYZ startPA = after.GetNextEnd(intEnd.End) - intEnd.End;
 
                 startPB = new(startPB.X, startPB.Y, 0);
                 startPA = new(startPA.X, startPA.Y, 0);
@@ -1090,23 +1084,17 @@ namespace REX.WoodenConstruction
             else
             {
                 v = new(-intEnd.Direction.X, -intEnd.Direction.Y, -intEnd.Direction.Z);
-                bool ifAfter = prev.IsMyEndPoint(intEnd.End);
+                bool isPrevBefore = prev.IsMyEndPoint(intEnd.End);
 
                 a = EdgePosition.DistanceBetween(intEnd.End, position.End);
                 b = EdgePosition.DistanceBetween(intEnd.Start, position.End);
 
 
-                var before = (ifAfter) ? prev : next;
-                var after = ifAfter ? next : prev;
+                var before = (isPrevBefore) ? prev : next;
+                var after = isPrevBefore ? next : prev;
 
-                EdgePosition edgeBefore;
-                EdgePosition edgeAfter;
-
-                edgeBefore = before;
-                edgeAfter = after;
-
-                XYZ endPB = edgeBefore.GetNextEnd(intEnd.End) - intEnd.End;
-                XYZ endPA = edgeAfter.GetNextEnd(intEnd.Start) - intEnd.Start;
+                XYZ endPB = before.GetNextEnd(intEnd.End) - intEnd.End;
+                XYZ endPA = after.GetNextEnd(intEnd.Start) - intEnd.Start;
 
                 endPB = new(endPB.X, endPB.Y, 0);
                 endPA = new(endPA.X, endPA.Y, 0);
@@ -1189,17 +1177,13 @@ namespace REX.WoodenConstruction
             if (isLeft)
             {
                 v = new(intStart.Direction.X, intStart.Direction.Y, intStart.Direction.Z);
-                bool ifAfter = prev.IsMyEndPoint(intStart.Start);
+                bool isPrevBefore = prev.IsMyEndPoint(intStart.Start);
                 a = EdgePosition.DistanceBetween(intStart.Start, position.Start);
                 b = EdgePosition.DistanceBetween(intStart.End, position.Start);
-                var before = (ifAfter) ? prev : next;
-                var after = ifAfter ? next : prev;
-                EdgePosition edgeBefore;
-                EdgePosition edgeAfter;
-                edgeBefore = before;
-                edgeAfter = after;
-                XYZ startPB = edgeBefore.GetNextEnd(intStart.Start) - intStart.Start;
-                XYZ startPA = edgeAfter.GetNextEnd(intStart.End) - intStart.End;
+                var before = (isPrevBefore) ? prev : next;
+                var after = isPrevBefore ? next : prev;
+                XYZ startPB = before.GetNextEnd(intStart.Start) - intStart.Start;
+                XYZ startPA = after.GetNextEnd(intStart.End) - intStart.End;
 
                 startPB = new(startPB.X, startPB.Y, 0);
                 startPA = new(startPA.X, startPA.Y, 0);
@@ -1230,24 +1214,17 @@ namespace REX.WoodenConstruction
             else
             {
                 v = new(-intStart.Direction.X, -intStart.Direction.Y, -intStart.Direction.Z);
-                bool ifAfter = prev.IsMyEndPoint(intStart.End);
+                bool isPrevBefore = prev.IsMyEndPoint(intStart.End);
 
                 a = EdgePosition.DistanceBetween(intStart.End, position.Start);
                 b = EdgePosition.DistanceBetween(intStart.Start, position.Start);
 
 
-                var before = (ifAfter) ? prev : next;
-                var after = ifAfter ? next : prev;
+                var before = (isPrevBefore) ? prev : next;
+                var after = isPrevBefore ? next : prev;
 
-
-                EdgePosition edgeBefore;
-                EdgePosition edgeAfter;
-
-                edgeBefore = before;
-                edgeAfter = after;
-
-                XYZ endPB = edgeBefore.GetNextEnd(intStart.End) - intStart.End;
-                XYZ endPA = edgeAfter.GetNextEnd(intStart.Start) - intStart.Start;
+                XYZ endPB = before.GetNextEnd(intStart.End) - intStart.End;
+                XYZ endPA = after.GetNextEnd(intStart.Start) - intStart.Start;
 
                 endPB = new(endPB.X, endPB.Y, 0);
                 endPA = new(endPA.X, endPA.Y, 0);

@@ -71,16 +71,16 @@ namespace REX.WoodenConstruction
 
     internal override bool Visit(EdgePosition element)
     {
-      CreationState controlRafter = element.Create(_ext, _app);
-      _tracer.Add(controlRafter);
+      CreationState state = element.Create(_ext, _app);
+      _tracer.Add(state);
       Step();
       return true;
     }
 
     internal override bool Visit(Ridge element)
     {
-      CreationState controlRafter = element.Create(_ext, _app);
-      _tracer.Add(controlRafter);
+      CreationState state = element.Create(_ext, _app);
+      _tracer.Add(state);
       Step();
 
       foreach (var collar in element.Collars)

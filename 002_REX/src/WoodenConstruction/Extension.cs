@@ -178,7 +178,6 @@ namespace REX.WoodenConstruction
                         // PostDeserialization.
                         if (!hasData)
                         {
-                            bool result = true;
                             try
                             {
                                 ExtractRoofGeometry(app, this.SelectedRoof);
@@ -186,8 +185,7 @@ namespace REX.WoodenConstruction
                             catch (Exception)
                             {
                                 MessageBox.Show(GetWindowForParent(), CommonStrings.UnsupportedRoof, CommonStrings.UnsuportedRoofCaption, MessageBoxButtons.OK, MessageBoxIcon.Information);
-                                result = false;
-                                return result;
+                                return false;
                             }
                         }
                         else
@@ -582,24 +580,24 @@ namespace REX.WoodenConstruction
             // and only the highest member of that group is kept.
             while (mainLoops.Count > 0)
             {
-                var temp0 = mainLoops[0];
-                mainLoops.Remove(temp0);
-                partialResult = mainLoops.FindAll(x => x.Count == temp0.Count);
+                var firstLoop = mainLoops[0];
+                mainLoops.Remove(firstLoop);
+                partialResult = mainLoops.FindAll(x => x.Count == firstLoop.Count);
                 temp.Clear();
                 foreach (MainEdgeLoop loop in partialResult)
                 {
-                    if (temp0.IsAlmostEqualXY(loop))
+                    if (firstLoop.IsAlmostEqualXY(loop))
                     {
                         temp.Add(loop);
                     }
                 }
                 temp.ForEach(x => mainLoops.Remove(x));
 
-                temp.Add(temp0);
-                double miz = temp.Max(x => x.MaxZ);
-                // temp0 is appended last, so when MaxZ values tie, a duplicate found earlier wins.
+                temp.Add(firstLoop);
+                double maxZ = temp.Max(x => x.MaxZ);
+                // firstLoop is appended last, so when MaxZ values tie, a duplicate found earlier wins.
                 // For MaxZ values 3.0, 5.0 and 5.0, the first loop at 5.0 in temp is kept.
-                retList.Add(temp.Find(x => x.MaxZ == miz));
+                retList.Add(temp.Find(x => x.MaxZ == maxZ));
             }
             return retList;
         }
@@ -798,11 +796,11 @@ namespace REX.WoodenConstruction
             {
                 object engine = Context.Engine.Preferences;
                 PropertyInfo rs = engine.GetType().GetProperty("RegionalSettings");
-                object tmp = rs.GetValue(engine, null);
-                PropertyInfo selected = tmp.GetType().GetProperty("Selected");
-                object tmp2 = selected.GetValue(tmp, null);
-                FieldInfo name = tmp2.GetType().GetField("Name");
-                language = name.GetValue(tmp2) as String;
+                object regionalSettings = rs.GetValue(engine, null);
+                PropertyInfo selected = regionalSettings.GetType().GetProperty("Selected");
+                object selectedRegion = selected.GetValue(regionalSettings, null);
+                FieldInfo name = selectedRegion.GetType().GetField("Name");
+                language = name.GetValue(selectedRegion) as String;
             }
             catch (Exception ex)
             {
@@ -1301,9 +1299,7 @@ namespace REX.WoodenConstruction
         /// <returns></returns>
         public override bool Create()
         {
-            bool ret = base.Create();
-
-            return ret;
+            return base.Create();
         }
 
         /// <summary>

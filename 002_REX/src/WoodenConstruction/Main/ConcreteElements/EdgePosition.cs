@@ -387,9 +387,7 @@ namespace REX.WoodenConstruction.Main.ConcreteElements
             XYZ localDirection = Direction.SetZ(0).Normalize();
             double localValue = localDirection.X * Start.Y - localDirection.Y * Start.X;
 
-            double value = Math.Abs(localDirection.Y * point.X - localDirection.X * point.Y + localValue);
-
-            return value;
+            return Math.Abs(localDirection.Y * point.X - localDirection.X * point.Y + localValue);
         }
 
         internal bool IsOnLeft(RafterPosition rafter)
@@ -509,8 +507,8 @@ namespace REX.WoodenConstruction.Main.ConcreteElements
         private bool IsHip()
         {
             XYZ dir = Direction.SetZ(0);
-            XYZ normal = leftFace.BeamsDirectionCast;
-            XYZ cross = dir.CrossProduct(normal);
+            XYZ leftBeamsDirection = leftFace.BeamsDirectionCast;
+            XYZ cross = dir.CrossProduct(leftBeamsDirection);
 
             return cross.Z > 0;
         }
@@ -609,11 +607,11 @@ namespace REX.WoodenConstruction.Main.ConcreteElements
 
         internal virtual void SetParameters(Extension ext, Autodesk.Revit.DB.Element element)
         {
-            XYZ normal = Direction;
+            XYZ direction = Direction;
             XYZ projection = Direction.SetZ(0);
 
             // Angle between the edge and the horizontal. Beta is set to its negative.
-            double angle = projection.AngleTo(normal);
+            double angle = projection.AngleTo(direction);
 
             Parameter locParameter = element.get_Parameter("Alfa");
             if (locParameter != null)

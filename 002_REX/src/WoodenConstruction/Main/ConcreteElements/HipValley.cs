@@ -125,8 +125,8 @@ namespace REX.WoodenConstruction.Main.ConcreteElements
             if (Type == EdgeType.Hip)
             {
                 leftAng = Math.PI - ang;
-                bool direction = ang > Math.PI / 2;
-                if (direction)
+                bool isObtuse = ang > Math.PI / 2;
+                if (isObtuse)
                 {
                     leftAng = Math.PI - ang;
                     if (second != null && second.Type == EdgeType.Hip)
@@ -184,10 +184,10 @@ namespace REX.WoodenConstruction.Main.ConcreteElements
             // The writes after this call replace the base values for the same parameter names.
             base.SetParameters(ext, element);
 
-            XYZ normal = Direction;
+            XYZ direction = Direction;
             XYZ projection = Direction.SetZ(0);
 
-            double angle = projection.AngleTo(normal);
+            double angle = projection.AngleTo(direction);
 
             Parameter locParameter = element.get_Parameter("Alfa");
             if (locParameter != null)
@@ -214,8 +214,8 @@ namespace REX.WoodenConstruction.Main.ConcreteElements
             if (locParameter != null)
             {
                 // The cut length is written only for the end-cut type; the others clear it.
-                lAngle = HipValleyType == RafterTypeEnum.EndCut ? Cutting.Interface : 0;
-                locParameter.Set(lAngle);
+                double cut = HipValleyType == RafterTypeEnum.EndCut ? Cutting.Interface : 0;
+                locParameter.Set(cut);
             }
 
             locParameter = element.get_Parameter("A1");
@@ -241,7 +241,7 @@ namespace REX.WoodenConstruction.Main.ConcreteElements
             locParameter = element.get_Parameter("Ei2");
             if (locParameter != null && leftFace != null)
                 locParameter.Set(RightSlope);
-            locParameter = element.get_Parameter((BuiltInParameter)(-1001203));// label
+            locParameter = element.get_Parameter(BuiltInParameter.ALL_MODEL_MARK);// label
             if (locParameter != null)
             {
                 locParameter.Set(this.ShortLabel);

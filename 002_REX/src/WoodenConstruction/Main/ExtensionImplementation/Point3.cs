@@ -84,7 +84,7 @@ namespace REX.WoodenConstruction.Main.ExtensionImplementation
         /// Squared distance in the XY plane; Z is ignored. From (3, 4) to (0, 0) this gives 25, not
         /// 5, so compare it with squared limits.
         /// </summary>
-        internal double Distance(double x, double y)
+        internal double SquaredDistanceXY(double x, double y)
         {
             return Math.Abs((X - x) * (X - x) + (Y - y) * (Y - y));
         }
