@@ -108,8 +108,7 @@ namespace REX.WoodenConstruction
 
         case REX.Common.REXExtensionData.DataMode.ModeObject:
           {
-            var b = binaryFormatter.Deserialize(Data.BaseStream);
-            RoofGeometry = b as RoofGeometryWrapper;
+            RoofGeometry = binaryFormatter.Deserialize(Data.BaseStream) as RoofGeometryWrapper;
           }
           break;
       }

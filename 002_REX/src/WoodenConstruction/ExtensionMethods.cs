@@ -22,11 +22,9 @@ namespace REX.WoodenConstruction
 		/// </summary>
 		public static List<Family> GetFamilies(this Autodesk.Revit.ApplicationServices.Application app)
 		{
-			List<Family> listFamily = null;
 			var activeDocument = new Autodesk.Revit.UI.UIApplication(app).ActiveUIDocument.Document;
-			listFamily = new FilteredElementCollector(activeDocument).
+			return new FilteredElementCollector(activeDocument).
 				OfClass(typeof(Family)).Cast<Family>().ToList<Family>();
-			return listFamily;
 		}
 		
 		internal static Element GetElement(this Autodesk.Revit.ApplicationServices.Application app, int id)

@@ -416,9 +416,7 @@ namespace REX.WoodenConstruction.Main.ConcreteElements
                 // With a model curve, k is used as a normalized parameter, so 0 and 1 are its end
                 // points. The loading constructor sets Start from end point 0, so the direction
                 // matches the curve.
-                var t = _line.Evaluate(k, true);
-
-                return t;
+                return _line.Evaluate(k, true);
 
             }
 
@@ -504,12 +502,12 @@ namespace REX.WoodenConstruction.Main.ConcreteElements
 			{
                 // Beta carries the negated slope unless the face type is WithoutEndCut.
                 double angel = (ParentFace.RaftersType == RafterTypeEnum.WithoutEndCut ? 0 : -slope);
-                parameter.Set((double)angel);
+                parameter.Set(angel);
             }
             parameter = element.get_Parameter("Alfa");
             if (parameter != null)
 			{
-                parameter.Set((double)slope);
+                parameter.Set(slope);
             }
             parameter = element.get_Parameter("c_cut");
             if (parameter != null)
@@ -675,7 +673,7 @@ namespace REX.WoodenConstruction.Main.ConcreteElements
             if (parameter != null)
 			{
                 double angel = (ParentFace.RaftersType == RafterTypeEnum.WithoutEndCut ? 0 : -slope);
-                parameter.Set((double)angel);
+                parameter.Set(angel);
             }
             parameter = element.get_Parameter("Alfa");
             if (parameter != null)
@@ -763,7 +761,7 @@ namespace REX.WoodenConstruction.Main.ConcreteElements
             parameter = element.get_Parameter("Alfa");
             if (parameter != null)
 			{
-                parameter.Set((double)slope);
+                parameter.Set(slope);
             }
             parameter = element.get_Parameter("oX_Str");
             if (parameter != null)
@@ -874,7 +872,7 @@ namespace REX.WoodenConstruction.Main.ConcreteElements
             }
             // Keys must match those read in the deserializing constructor. Sizes and distances are
             // stored as Base values, and RidgeSnap is stored as an int.
-            info.AddValue("Id", (int)Id);
+            info.AddValue("Id", Id);
 
 
             info.AddValue("WidthBase", Width.Base);
@@ -1006,7 +1004,7 @@ namespace REX.WoodenConstruction.Main.ConcreteElements
                     id = this.instance.Id.IntegerValue;
 
                 }
-                info.AddValue("Id", (int)id);
+                info.AddValue("Id", id);
 
                 info.AddValue("StartOffset", StartOffset);
                 info.AddValue("EndOffset", EndOffset);
