@@ -151,7 +151,7 @@ namespace REX.WoodenConstruction
                 r.SetParent(this);
             }
 
-            if (this.HorMax!= null && this.HorMax != null)
+            if (this.HorMin != null && this.HorMax != null)
             {
                 // Rafters is rebuilt with the same horizontal range that InitProperties uses.
                 // AddRange renumbers the saved rafters from 1 in their saved order and recomputes

@@ -808,7 +808,7 @@ namespace REX.WoodenConstruction.Main.ConcreteElements
             // no longer exists in the model. Any other difference beyond the IsSimilar tolerance
             // counts as an outside edit.
             if ((Start.IsSimilar(empty) && End.IsSimilar(empty)) &&
-              (OldEnd.IsSimilar(empty) && OldEnd.IsSimilar(empty)))
+              (OldStart.IsSimilar(empty) && OldEnd.IsSimilar(empty)))
             {
                 ElementState = ElementState.Deleted;
             }
