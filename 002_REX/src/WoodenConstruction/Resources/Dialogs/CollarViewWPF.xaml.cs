@@ -656,8 +656,7 @@ namespace REX.WoodenConstruction.Resources.Dialogs
 								SelectedElements.ToList().ForEach(element => element.WidthDisplay = width);
 						}
 
-						double w;
-						if(this.numericWidth.Text != "" && double.TryParse(this.numericWidth.Text, out w))
+						if(this.numericWidth.Text != "" && double.TryParse(this.numericWidth.Text, out _))
 						{
 
 								if(this.SelectedElements.Count > 0)
