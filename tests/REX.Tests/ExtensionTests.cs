@@ -76,6 +76,29 @@ namespace REX.Tests
         }
 
         [Fact]
+        public void StoredDataLoadsBackOnlyTheExtensionsOwnTypesAndPlainCollections()
+        {
+            HostApplication app = new HostApplication("FormattedTest");
+            Assert.True(app.Create());
+            string path = Path.Combine(Path.GetTempPath(), "formatted-" + Guid.NewGuid() + ".rex");
+            try
+            {
+                app.Ext.DataRef.Formatted = new System.Collections.Generic.List<int> { 4 };
+                Assert.True(app.Ext.System.SaveToFile(path));
+                Assert.True(app.Ext.System.LoadFromFile(path));
+                Assert.Equal(4, ((System.Collections.Generic.List<int>)app.Ext.DataRef.Formatted)[0]);
+
+                app.Ext.DataRef.Formatted = new Version(1, 2);
+                Assert.True(app.Ext.System.SaveToFile(path));
+                Assert.False(app.Ext.System.LoadFromFile(path));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void SettingsKeepTheLicenceModeAndServerAcrossSaveAndLoad()
         {
             Settings settings = Settings.Instance();

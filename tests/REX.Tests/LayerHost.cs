@@ -1,4 +1,5 @@
 using System.IO;
+using System.Runtime.Serialization;
 using Autodesk.REX.Common;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -38,9 +39,23 @@ namespace REX.Tests
     public class HostData : REXData
     {
         public string Text;
+        public object Formatted;
 
         public HostData(REXExtension Ext) : base(Ext)
         {
+        }
+
+        protected override bool OnSave(ref Stream DataStream, ref IFormatter DataFormater)
+        {
+            if (Formatted != null)
+                DataFormater.Serialize(DataStream, Formatted);
+            return true;
+        }
+
+        protected override bool OnLoad(ref Stream DataStream, ref IFormatter DataFormater)
+        {
+            Formatted = DataStream.Position < DataStream.Length ? DataFormater.Deserialize(DataStream) : null;
+            return true;
         }
 
         protected override bool OnSave(ref BinaryWriter Data)

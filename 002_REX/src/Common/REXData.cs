@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Autodesk.REX.Common;
@@ -89,7 +91,7 @@ namespace REX.Common
             if (!OnLoad(ref Data))
                 return false;
             Stream DataStream = Data.BaseStream;
-            IFormatter DataFormater = new BinaryFormatter();
+            IFormatter DataFormater = new BinaryFormatter { Binder = new REXSerializationBinder(ThisExtension.GetType().Assembly) };
             return OnLoad(ref DataStream, ref DataFormater);
         }
     }
@@ -116,6 +118,41 @@ namespace REX.Common
 
         public virtual void GetObjectData(SerializationInfo info, StreamingContext ctx)
         {
+        }
+    }
+
+    /// <summary>
+    /// Lets a formatter read back only the types of the given assembly, the given types, plain
+    /// values, and arrays and generic collections of these; any other type in the stored data
+    /// throws.
+    /// </summary>
+    public class REXSerializationBinder : SerializationBinder
+    {
+        private readonly Assembly AssemblyRef;
+        private readonly Type[] Types;
+
+        public REXSerializationBinder(Assembly Assembly, params Type[] Types)
+        {
+            this.AssemblyRef = Assembly;
+            this.Types = Types;
+        }
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type Result = Type.GetType(typeName + ", " + assemblyName,
+                Name => Name.FullName == AssemblyRef.FullName ? AssemblyRef : Assembly.Load(Name), null, true);
+            if (!Allowed(Result))
+                throw new SerializationException("Type not allowed in stored data: " + Result.FullName);
+            return Result;
+        }
+
+        private bool Allowed(Type Candidate)
+        {
+            if (Candidate.IsArray)
+                return Allowed(Candidate.GetElementType());
+            if (Candidate.IsGenericType && Candidate.Namespace == "System.Collections.Generic" && Candidate.Assembly == typeof(object).Assembly)
+                return Candidate.GetGenericArguments().All(Allowed);
+            return Candidate.Assembly == AssemblyRef || Candidate.IsPrimitive || Candidate.IsEnum || Candidate == typeof(string) || Types.Contains(Candidate);
         }
     }
 }

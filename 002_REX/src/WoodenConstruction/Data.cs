@@ -16,7 +16,7 @@ namespace REX.WoodenConstruction
   {
     private RoofGeometryWrapper _roofGeometry;
     private Autodesk.Revit.ApplicationServices.Application App;
-    private BinaryFormatter binaryFormatter = new BinaryFormatter();
+    private BinaryFormatter binaryFormatter = new BinaryFormatter { Binder = new REX.Common.REXSerializationBinder(typeof(Data).Assembly, typeof(System.Windows.Point)) };
     private List<Family> families;
     public Data(REX.Common.REXExtension Ext) : base(Ext)
     {
