@@ -1026,8 +1026,8 @@ namespace REX.WoodenConstruction.Resources.Dialogs
         {
             if (e.Key == Key.Delete)
             {
-                // The check looks at the rows selected in the grid, while RemoveSelectedRafters
-                // removes every rafter in SelectedElements.
+                // Only the rows selected in the grid are removed: the other rafters leave the selection
+                // first, since RemoveSelectedRafters removes every rafter in SelectedElements.
                 if (0 == this.dataGridRafters.SelectedItems.Count)
                 {
                     MessageBox.Show(CommonStrings.SelectElementsInGridToRemoveThem);
@@ -1036,6 +1036,8 @@ namespace REX.WoodenConstruction.Resources.Dialogs
 
                 if (MessageBox.Show(CommonStrings.AreUSure2DeleteSelectedRafters, "Potwierdzenie", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
                 {
+                    foreach (var element in this.SelectedElements.Where(rafter => !this.dataGridRafters.SelectedItems.Contains(rafter)).ToList())
+                        this.SelectedElements.Remove(element);
                     this.RemoveSelectedRafters();
                 }
             }
