@@ -1,3 +1,8 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Autodesk.REX.Common;
 using REX.Common;
 using Xunit;
 
@@ -18,6 +23,29 @@ namespace REX.Tests
             Assert.True(App.Create());
             Assert.True(App.Show());
             Assert.Equal("Clear", App.Clearing.Calls);
+        }
+
+        [Fact]
+        public void FailedRunOrClosedNestedApplicationNoLongerHandlesUnhandledExceptions()
+        {
+            ClearingApplication Failed = new ClearingApplication("FailTest");
+            Failed.Started.Engine.System = null;
+            Assert.False(Failed.Modal(ref Failed.Started));
+            Assert.DoesNotContain(Failed, ThreadExceptionHandlers());
+
+            ClearingApplication Nested = new ClearingApplication("NestedTest");
+            Nested.Started.Control.ControlMode = REXControlMode.Nested;
+            Assert.True(Nested.Create());
+            Assert.Contains(Nested, ThreadExceptionHandlers());
+            Nested.Close();
+            Assert.DoesNotContain(Nested, ThreadExceptionHandlers());
+        }
+
+        // The targets of Application.ThreadException, read from Mono's field behind the event.
+        private static object[] ThreadExceptionHandlers()
+        {
+            Delegate Handlers = (Delegate)typeof(Application).GetField("ThreadException", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            return Handlers == null ? new object[0] : Handlers.GetInvocationList().Select(Handler => Handler.Target).ToArray();
         }
     }
 

@@ -28,8 +28,8 @@ namespace REX.Common
 				this.ContextRef = null;
 
 				// Application.ThreadException is a static event, so this instance stays reachable
-				// until Show or Close removes the handler. Removing a handler that is no longer
-				// attached does nothing.
+				// until a failed Modal, Show or Close removes the handler. Removing a handler that
+				// is no longer attached does nothing.
 				Application.ThreadException += new System.Threading.ThreadExceptionEventHandler(
 					this.Application_ThreadException
 					);
@@ -134,7 +134,13 @@ namespace REX.Common
 			try
 			{
 				if (!this.Create(ref AppContext))
+				{
+					// Show is not reached, so the handler added on construction comes off here.
+					Application.ThreadException -= new System.Threading.ThreadExceptionEventHandler(
+						this.Application_ThreadException
+						);
 					return false;
+				}
 
 				return this.Show();
 			}
@@ -501,11 +507,13 @@ namespace REX.Common
 				REXLogger.Set("");
 				REXLogger.Log(REXLogger.Level.CRITICAL, "Close method exception!: ", ex);
 			}
-
-			// This runs even when closing threw.
-			Application.ThreadException -= new System.Threading.ThreadExceptionEventHandler(
-				this.Application_ThreadException
-				);
+			finally
+			{
+				// This runs even when closing threw or returned early, as in Nested mode.
+				Application.ThreadException -= new System.Threading.ThreadExceptionEventHandler(
+					this.Application_ThreadException
+					);
+			}
 		}
 
 		/// <summary>
