@@ -59,9 +59,8 @@ namespace CommonControls
 
         void InnerDataGrid_KeyUp(object o, System.Windows.Forms.KeyEventArgs x)
         {
-            // CurrentRow is null when the grid has no current cell, so a key released then would
-            // throw here.
-            this.HitRowIndex = this.InnerDataGrid.CurrentRow.Index;
+            // With no current cell, as in an empty grid, no row is hit.
+            this.HitRowIndex = this.InnerDataGrid.CurrentRow?.Index ?? -1;
         }
         void InnerDataGrid_CellEndEdit(object o, DataGridViewCellEventArgs x)
         {
@@ -93,7 +92,8 @@ namespace CommonControls
                 {
                     return;
                 }
-                this.HitColumnPropertyName = grid.Columns[info.ColumnIndex].DataPropertyName;
+                // A click on a row header hits the row but no column.
+                this.HitColumnPropertyName = info.ColumnIndex < 0 ? null : grid.Columns[info.ColumnIndex].DataPropertyName;
                 // The mouse position is relative to the hosted grid, yet it is converted from this
                 // control's origin, which works only while the host fills the control from its
                 // top-left corner.
