@@ -1026,8 +1026,9 @@ namespace REX.WoodenConstruction.Resources.Dialogs
         {
             if (e.Key == Key.Delete)
             {
-                // Only the rows selected in the grid are removed: the other rafters leave the selection
-                // first, since RemoveSelectedRafters removes every rafter in SelectedElements.
+                // Only the rows selected in the grid are removed: the other rafters leave the
+                // selection first, since RemoveSelectedRafters removes every rafter in
+                // SelectedElements.
                 if (0 == this.dataGridRafters.SelectedItems.Count)
                 {
                     MessageBox.Show(CommonStrings.SelectElementsInGridToRemoveThem);
